@@ -1,0 +1,10 @@
+namespace engine
+{
+	internal class CheckNetwork
+	{
+		public static bool Check(long serialNumber)
+		{
+			return false;
+		}
+	}
+}
