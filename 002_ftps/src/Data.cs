@@ -258,7 +258,7 @@ namespace ftps
                 {
                     serverroot = "";
                 }
-                if (!serverroot.EndsWith("\\"))
+                if (serverroot.Length > 0 && !serverroot.EndsWith("\\"))
                 {
                     serverroot += "\\";
                 }

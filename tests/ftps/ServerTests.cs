@@ -1,0 +1,138 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Text;
+using System.Threading;
+using ftps;
+using Xunit;
+
+namespace tests.ftps
+{
+	public class ServerTests
+	{
+		static byte[] jpeg = Encoding.ASCII.GetBytes("not really a jpeg");
+
+		static void WaitFor(Func<bool> cond) { for (int i = 0; i < 300 && !cond(); i++) Thread.Sleep(10); }
+
+		[Fact]
+		public void UploadsLandUnderRootAndHomeAndNumberDuplicates()
+		{
+			using (FtpScratch s = new FtpScratch())
+			{
+				File.WriteAllText("setup.cfg", "root=" + Path.Combine(s.dir, "store") + "\r\n");
+				new ftpuser("bob", "secret", "cams/bob", "", true, false, false, false, false);
+				s.Start();
+				ArrayList got = new ArrayList();
+				s.server.ImageRecievedEvent += delegate(string f, string u) { lock (got) got.Add(u + "|" + f); };
+				using (FtpClient c = new FtpClient(s.port))
+				{
+					Assert.StartsWith("230", c.Login("bob", "secret"));
+					Assert.StartsWith("226", c.Put("day1/DSC_0001.JPG", jpeg));
+					Assert.StartsWith("226", c.Put("day1/DSC_0002.JPG", jpeg));
+					Assert.StartsWith("226", c.Put("day1/DSC_0001.JPG", Encoding.ASCII.GetBytes("another picture")));
+					// a retransmit of the same data is not stored a second time
+					Assert.StartsWith("226", c.Put("day1/DSC_0001.JPG", jpeg));
+				}
+				WaitFor(delegate { return got.Count == 4; });
+				Assert.Equal(4, got.Count);
+				string folder = Path.Combine(s.dir, "store/cams/bob/day1");
+				Assert.True(File.Exists(Path.Combine(folder, "DSC_0001.JPG")));
+				Assert.True(File.Exists(Path.Combine(folder, "DSC_0001.1.JPG")));
+				Assert.True(File.Exists(Path.Combine(folder, "DSC_0002.JPG")));
+				Assert.Equal(3, Directory.GetFiles(folder).Length);
+				foreach (string g in got)
+				{
+					Assert.StartsWith("bob|", g);
+					Assert.True(File.Exists(g.Substring(4)));
+				}
+			}
+		}
+
+		[Fact]
+		public void EmptyRootMeansTheWorkingDirectory()
+		{
+			using (FtpScratch s = new FtpScratch())
+			{
+				new ftpuser("amy", "pw", "in", "", true, false, false, false, false);
+				s.Start();
+				using (FtpClient c = new FtpClient(s.port))
+				{
+					c.Login("amy", "pw");
+					Assert.StartsWith("226", c.Put("a.jpg", jpeg));
+				}
+				Assert.True(File.Exists(Path.Combine(s.dir, "in/a.jpg")));
+			}
+		}
+
+		[Fact]
+		public void WrongPasswordIsRefusedAndStoresNothing()
+		{
+			using (FtpScratch s = new FtpScratch())
+			{
+				new ftpuser("bob", "secret", "bob", "", true, false, false, false, false);
+				s.Start();
+				using (FtpClient c = new FtpClient(s.port))
+				{
+					Assert.StartsWith("530", c.Login("bob", "guess"));
+					Assert.StartsWith("530", c.Cmd("PASV"));
+				}
+				Assert.False(Directory.Exists(Path.Combine(s.dir, "bob")));
+			}
+		}
+
+		[Fact]
+		public void AnonymousOnlyWhileAnonymousCfgExists()
+		{
+			using (FtpScratch s = new FtpScratch())
+			{
+				s.Start();
+				using (FtpClient c = new FtpClient(s.port))
+					Assert.StartsWith("530", c.Login("anonymous", "cam1"));
+				File.WriteAllText("anonymous.cfg", "");
+				using (FtpClient c = new FtpClient(s.port))
+				{
+					Assert.StartsWith("230", c.Login("anonymous", "cam1"));
+					Assert.StartsWith("226", c.Put("x.jpg", jpeg));
+				}
+				Assert.True(File.Exists(Path.Combine(s.dir, "anonymous/cam1/x.jpg")));
+			}
+		}
+
+		[Fact]
+		public void RenamerVariablesAndForcedPrefixRenameStoredFiles()
+		{
+			using (FtpScratch s = new FtpScratch())
+			{
+				new ftpuser("cam", "pw", "%user%/%filetype%", "*ZZZZ", true, false, false, false, false);
+				s.Start();
+				using (FtpClient c = new FtpClient(s.port))
+				{
+					// the forced prefix wins over one given at login
+					c.Login("cam/QQQQ", "pw");
+					Assert.StartsWith("226", c.Put("DSC_0007.JPG", jpeg));
+				}
+				Assert.True(File.Exists(Path.Combine(s.dir, "cam/JPG/ZZZZ0007.JPG")));
+			}
+		}
+
+		[Fact]
+		public void KillEndsListenerAndKillclientEndsSessions()
+		{
+			using (FtpScratch s = new FtpScratch())
+			{
+				new ftpuser("bob", "pw", "bob", "", true, false, false, false, false);
+				s.Start();
+				FtpClient c = new FtpClient(s.port);
+				c.Login("bob", "pw");
+				WaitFor(delegate { return s.server.getinfo().clientlist.Length >= 1; });
+				s.server.killclient();
+				WaitFor(delegate { try { return c.Cmd("NOOP") == null; } catch { return true; } });
+				s.server.kill();
+				WaitFor(delegate { return s.server.getstatus() == 0; });
+				Assert.Equal(0, s.server.getstatus());
+				Assert.Throws<System.Net.Sockets.SocketException>(delegate { new System.Net.Sockets.TcpClient("127.0.0.1", s.port); });
+				c.Dispose();
+			}
+		}
+	}
+}
