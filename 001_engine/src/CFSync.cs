@@ -162,18 +162,18 @@ namespace engine
 			if(cardpath.Length>0)
 				card = cardpath[0];
 
-			queue = new WT1_Queue(cardpath + "WLANQUE1.BIN");
+			queue = new WT1_Queue(CardDetect.cardPath(card, "WLANQUE1.BIN"));
 
 			string username,password;
 
-			string[] wtFiles = Directory.GetFiles(cardpath, "*.WT1");
+			string[] wtFiles = profiles(card);
 			if(wtFiles.Length > 0)
 			{
 				wt1file wtf = new wt1file();
 				wtf.load("", wtFiles[0]);
 				username = wtf.FtpUserName;
 				password = wtf.FtpPassword;
-				path = wtf.FtpServerPath.Replace("/","\\");
+				path = wtf.FtpServerPath.Replace("\\","/");
 				try
 				{
 					myip=IPAddress.Parse(wtf.LocalIpAddress);
@@ -199,9 +199,9 @@ namespace engine
 		public static bool isReady(char volume)
 		{
 			// is there a queue file and a wt1 file with a valid user onboard
-			if(!File.Exists(volume + ":\\" + "WLANQUE1.BIN"))
+			if(!File.Exists(CardDetect.cardPath(volume, "WLANQUE1.BIN")))
 				return false;
-			string[] wtFiles = Directory.GetFiles(volume + ":\\", "*.WT1");
+			string[] wtFiles = profiles(volume);
 			if(wtFiles.Length>0)
 			{
 				wt1file wtf = new wt1file();
@@ -219,11 +219,21 @@ namespace engine
 
 		public static bool isQueuePresent(char volume)
 		{
-			if(Directory.Exists(volume + ":\\DCIM"))
+			if(Directory.Exists(CardDetect.cardPath(volume, "DCIM")))
 				return true;
-			if(File.Exists(volume + ":\\WLANQUE1.BIN"))
+			if(File.Exists(CardDetect.cardPath(volume, "WLANQUE1.BIN")))
 				return true;
 			return false;
+		}
+
+		// the card's .WT1 profiles, whatever the case of their names
+		private static string[] profiles(char volume)
+		{
+			ArrayList al = new ArrayList();
+			foreach(string f in Directory.GetFiles(CardDetect.cardPath(volume, "")))
+				if(f.ToUpper().EndsWith(".WT1"))
+					al.Add(f);
+			return (string[])al.ToArray(typeof(string));
 		}
 
 		public bool loadUser(string username, string password)
@@ -376,14 +386,14 @@ namespace engine
 			// builds the destination path of the file for the user
 			if(user!=null)
 			{
-				string fpath = source.Substring(source.LastIndexOf("\\")+1);
-				if(path.Length > 1 && path.EndsWith("\\"))
+				string fpath = source.Substring(source.LastIndexOfAny(new char[] {'\\', '/'})+1);
+				if(path.Length > 1 && path.EndsWith("/"))
 			    {
 					 fpath = path + fpath;
 				}
 				else if(path.Length > 1)
 				{
-					fpath = path + "\\" + fpath;
+					fpath = path + "/" + fpath;
 				}
 				return user.path(fpath);
 			}
@@ -451,11 +461,17 @@ namespace engine
 			}
 		}
 
+		private Thread transferThread = null;
+
 		public void Transfer()
 		{
-			Thread transferThread;
 			transferThread = new Thread(new ThreadStart(this.StartTransfer));
 			transferThread.Start();
+		}
+
+		internal bool running
+		{
+			get { return transferThread != null && transferThread.IsAlive; }
 		}
 
 		public void StartTransfer()
@@ -686,7 +702,7 @@ namespace engine
 			{
 
 				StreamWriter si = new StreamWriter(
-					volume + ":\\almelix_queue.dat",
+					CardDetect.cardPath(volume, "almelix_queue.dat"),
 					true, System.Text.Encoding.ASCII);
 		
 				string tmp="";
@@ -771,7 +787,7 @@ namespace engine
 		private string[] GetUnmanaged(char volume)
 		{
 		
-			if(!Directory.Exists(volume + ":\\DCIM\\"))
+			if(!Directory.Exists(CardDetect.cardPath(volume, "DCIM\\")))
 				return new string[0];
 
 			Hashtable yetToCopy = new Hashtable(40);
@@ -789,12 +805,12 @@ namespace engine
 				}
 			}
 	
-			if(File.Exists(volume + ":\\almelix_queue.dat"))
+			if(File.Exists(CardDetect.cardPath(volume, "almelix_queue.dat")))
 			{
 				StreamReader sr;
 				try
 				{
-					sr = new StreamReader(volume + ":\\almelix_queue.dat", System.Text.Encoding.ASCII);
+					sr = new StreamReader(CardDetect.cardPath(volume, "almelix_queue.dat"), System.Text.Encoding.ASCII);
 					string x="";
 					while((x =sr.ReadLine())!=null)
 						yetToCopy.Add(x, true);
@@ -805,10 +821,10 @@ namespace engine
 				}
 			}
 
-			string [] directories = Directory.GetDirectories(volume + ":\\DCIM\\");
+			string [] directories = Directory.GetDirectories(CardDetect.cardPath(volume, "DCIM\\"));
 			foreach(string dir in directories)
 			{
-				if(Regex.IsMatch(dir, @"\w[:][\\][D][C][I][M][\\]\d\d\d\w\w\w\w"))
+				if(Regex.IsMatch(dir, @"[D][C][I][M][\\/]\d\d\d\w\w\w\w"))
 				{
 					string[] files = Directory.GetFiles(dir);
 					foreach(string file in files)

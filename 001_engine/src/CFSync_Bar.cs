@@ -239,6 +239,27 @@ namespace engine
 			autoHideLock.ReleaseMutex();
 		}
 
+		// stops watching for cards, aborts the running synchronizations and waits for them to end
+		internal void StopAll()
+		{
+			detectInsertions = false;
+			cardmonitor.enabled = false;
+			syncLock.WaitOne();
+			CFSync_Control[] running = (CFSync_Control[])synchronizers.ToArray(typeof(CFSync_Control));
+			syncLock.ReleaseMutex();
+			foreach(CFSync_Control sync in running)
+				sync.Abort();
+			DateTime limit = DateTime.Now.AddSeconds(30);
+			foreach(CFSync_Control sync in running)
+			{
+				while (sync.running && DateTime.Now < limit)
+				{
+					Application.DoEvents();
+					System.Threading.Thread.Sleep(10);
+				}
+			}
+		}
+
 		public void BeginSync()
 		{
 			syncLock.WaitOne();
@@ -430,7 +451,7 @@ namespace engine
 		{
 			// the control needs to have detection enabled and the volume
 			//   needs to contain an WTQueue file
-			if (detectInsertions && CFSync.isQueuePresent(drive))
+			if (detectInsertions && Licencing.licence.ProFeatures && CFSync.isQueuePresent(drive))
 			{
 				BeginSync(drive, allowAutoload, false);
 			}

@@ -95,6 +95,12 @@ namespace engine
 			}
 		}
 
+		// whether the synchronization's thread still runs
+		internal bool running
+		{
+			get { return managed.running; }
+		}
+
 		// sets the current object to the abort state
 		public void Abort()
 		{

@@ -70,7 +70,7 @@ namespace engine
 			otherWAV.SelectedIndex = 1;
 			syncObjectsLock.WaitOne();												// Gain exclusive control of syncObject array.
 			this.Cursor = Cursors.WaitCursor;
-			string[] drives = System.IO.Directory.GetLogicalDrives();
+			string[] drives = CardDetect.drives();
 			string driveCaption;
 			CFSync cURL;
 			ListViewItem item;
@@ -132,7 +132,7 @@ namespace engine
 			CFSync[] objects = dialog.getSources();
 			if (objects != null)
 			{
-				CFSync_Progress prog = new CFSync_Progress(objects);
+				CFSync_Bar prog = new CFSync_Bar(objects);
 				prog.Show();
 			}
 		}

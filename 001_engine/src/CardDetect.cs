@@ -96,6 +96,32 @@ namespace engine
 	{
 		private _CardDetect handler ;
 		private IntPtr handle = (IntPtr)0 ;
+		private CardWatcher watcher = null ;
+
+		// a path on the card in a drive; where there are no drive letters (Mono on Linux)
+		//  drive X is the folder cards/X/ under the working directory
+		internal static string cardPath( char volume, string path )
+		{
+			if ( Environment.OSVersion.Platform != PlatformID.Unix )
+				return volume + ":\\" + path ;
+			return "cards/" + Char.ToUpper( volume ) + "/" + path.Replace( '\\', '/' ) ;
+		}
+
+		// the roots of the drives, "X:\"
+		internal static string[] drives()
+		{
+			if ( Environment.OSVersion.Platform != PlatformID.Unix )
+				return System.IO.Directory.GetLogicalDrives() ;
+			ArrayList list = new ArrayList() ;
+			if ( System.IO.Directory.Exists( "cards" ) )
+				foreach( string dir in System.IO.Directory.GetDirectories( "cards" ) )
+				{
+					string name = System.IO.Path.GetFileName( dir ) ;
+					if ( name.Length == 1 && Char.IsLetter( name[0] ) )
+						list.Add( name.ToUpper() + ":\\" ) ;
+				}
+			return (string[]) list.ToArray( typeof(string) ) ;
+		}
 
 		public delegate void CardDetectEvent( char volume ) ;
 		public event CardDetectEvent CardInserted ;
@@ -132,12 +158,17 @@ namespace engine
 				this.EnabledLock.WaitOne() ;
 				if ( value && !this.Enabled && this.handle != (IntPtr)0 )
 				{
-					if ( this.handler.Handle == (IntPtr)0 )
+					// WM_DEVICECHANGE never comes where there are no drive letters: watch cards/
+					if ( Environment.OSVersion.Platform == PlatformID.Unix )
+						( this.watcher = new CardWatcher( this ) ).Start() ;
+					else if ( this.handler.Handle == (IntPtr)0 )
 						this.handler.AssignHandle( this.handle ) ;
 					this.Enabled = true ;
 				}
 				else if ( !value && this.Enabled )
 				{
+					if ( this.watcher != null )
+						this.watcher.Stop() ;
 					if ( this.handler.Handle != (IntPtr)0 )
 						this.handler.ReleaseHandle() ;
 					this.Enabled = false ;

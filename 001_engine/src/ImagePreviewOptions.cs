@@ -75,7 +75,7 @@ namespace engine
 		
 		public ImagePreviewOptions(float aspectRatio, byte shadow, byte highlight, byte saturation, Screen currentMonitor) : this()
 		{
-			if (aspectRatio != 1.0F)
+			if (aspectRatio != 0.0F)
 			{
 				physicalSize.Checked = true;
 				widthV.Text = aspectRatio.ToString();

@@ -122,7 +122,7 @@ namespace engine
 			float normalize;
 			switch(HistogramNormalizeMode)
 			{
-				case HistogramNormalizeModes.Combined:
+				case HistogramNormalizeModes.Total:
 					normalize = tmax;
 					break;
 				case HistogramNormalizeModes.Red:

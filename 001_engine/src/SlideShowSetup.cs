@@ -898,7 +898,7 @@ namespace engine
             {
                 outputFile = new StreamWriter(filename, false, System.Text.Encoding.ASCII);
                 outputFile.WriteLine("FrameTime=" + this.frameTime.Value.ToString());
-                if (this.newImageEnable.Checked)
+                if (this.newImageEnable.Checked || this.newFrontOfQueue.Checked)
                     outputFile.WriteLine("NewImageTime=" + this.newImageTime.Value.ToString());
                 if (this.newFrontOfQueue.Checked)
                     outputFile.WriteLine("NewImageInOrder=1");

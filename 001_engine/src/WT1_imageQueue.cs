@@ -335,9 +335,9 @@ namespace engine {
 		 * but could be more (xxxx.jpg, xxxx-DxO.NEF and xxxx.NEF)  
 		 */
 		public string[] getFiles(char drive) {
-			String path = drive.ToString().ToUpper() + ":\\DCIM\\" + foldernumber.ToString();
-			String path_h = path + "NCD2H\\";
-			String path_x = path + "NCD2X\\";
+			String path = "DCIM\\" + foldernumber.ToString();
+			String path_h = CardDetect.cardPath(drive, path + "NCD2H\\");
+			String path_x = CardDetect.cardPath(drive, path + "NCD2X\\");
 			string[] filenames;
 
 			if (Directory.Exists(path_h)) {

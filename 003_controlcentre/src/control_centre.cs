@@ -12,6 +12,7 @@ using wt1c.BellaVik;
 using engine;
 using dhcps;
 using ftps;
+using quickuser = install_itpsetup.add_useraccount;
 
 namespace controlcentre
 {
@@ -108,7 +109,7 @@ namespace controlcentre
 			virtualIPs = vIPs;
 			eventEngine = evntEgn;
 
-			if (LicencingInfo.Edition == LicencingInfo.ALMELIXVersion.ALMELIXStandard)
+			if (LicencingInfo.Edition == LicencingInfo.ALMELIXVersion.Basic)
 			{
 				ALMELIXStandard_Background.Visible = true;
 				configureCard.Visible = false;
@@ -124,7 +125,7 @@ namespace controlcentre
 
 			// Load profiles and users from directory...
 			{
-				string[] files = Directory.GetFiles(".","*.wt1");
+				string[] files = Directory.GetFiles(".","*.WT1");
 				foreach (string file in files)
 				{
 					FileInfo fi = new FileInfo(file);
@@ -173,7 +174,7 @@ namespace controlcentre
 				adapterlist.Items.Add(adapter.Description);
 				if (active_mac != null)
 				{
-					if (adapter.Mac.ToString() == active_mac.ToString())
+					if ((string)adapter.Mac == (string)active_mac)
 					{
 						adapterlist.SelectedIndex = adapterlist.Items.Count - 1;
 					}
@@ -891,7 +892,7 @@ namespace controlcentre
 			this.profiles.BeginUpdate();
 			this.profiles.Items.Clear();
 			{
-				string[] files = Directory.GetFiles(".","*.wt1");
+				string[] files = Directory.GetFiles(".","*.WT1");
 				foreach (string file in files)
 				{
 					FileInfo fi = new FileInfo(file);
@@ -1103,7 +1104,7 @@ namespace controlcentre
 			string dest = driveselect.go();
 			try
 			{
-				string[] files = Directory.GetFiles(dest,"*.wt1");
+				string[] files = Directory.GetFiles(dest,"*.WT1");
 				foreach (string f in files)
 				{
 					if (File.Exists(f+".bak"))
@@ -1112,8 +1113,8 @@ namespace controlcentre
 					}
 					File.Move(f,f+".bak"); // Back up existing configs...
 				}
-				File.Copy("cc.wt1",dest+"cc.wt1",true);
-				wfte1file.convertWT1Profile("cc.wt1",dest+"nprofile.nif");
+				File.Copy("cc.WT1",dest+"cc.WT1",true);
+				wfte1file.convertWT1Profile("cc.WT1",dest+"nprofile.nif");
 				MessageBox.Show("Remove your card, place it in your camera and load the settings.","Settings successfully loaded to card!");
 			}
 			catch (Exception ex)
@@ -1129,7 +1130,7 @@ namespace controlcentre
 			{
 				try
 				{
-					if (File.Exists((string)profiles.SelectedItem+".wt1")==false)
+					if (File.Exists((string)profiles.SelectedItem+".WT1")==false)
 					{
 						this.profiles.SelectedIndex = -1;
 						return;

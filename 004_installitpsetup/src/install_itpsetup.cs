@@ -27,7 +27,7 @@ namespace install_itpsetup
 			base.Install(savedState);
 
 			string newpath = Path.GetDirectoryName(Context.Parameters["assemblypath"]);
-			newpath = newpath + "\\";
+			newpath = newpath + Path.DirectorySeparatorChar;
 
 			Directory.SetCurrentDirectory(newpath);
 
@@ -236,6 +236,8 @@ namespace install_itpsetup
 		private System.Windows.Forms.Button cancelButton;
 		private System.Windows.Forms.Panel panel1;
 		private string path;
+		public bool valid = false;
+		public ftps.ftpuser user = null;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
@@ -249,6 +251,19 @@ namespace install_itpsetup
 			InitializeComponent();
 
 			path = filepath;
+		}
+
+		public add_useraccount() : this("")
+		{
+			this.Text = "Add User";
+		}
+
+		public add_useraccount(ftps.ftpuser edit) : this("")
+		{
+			this.Text = "Edit User";
+			user = edit;
+			username.Text = edit.username;
+			password.Text = edit.realpassword;
 		}
 
 		/// <summary>
@@ -412,16 +427,24 @@ namespace install_itpsetup
 				return;
 			}
 
-			try
+			ftps.ftpuser old = user;
+			if (old == null)
 			{
-				StreamWriter f = new StreamWriter(path + username.Text + ".usr", false, Encoding.ASCII);
-				f.WriteLine("password=" + password.Text);
-				f.WriteLine("home=/%user%/");
-				f.WriteLine("prefix=");
-				f.WriteLine("createpath=1");
-				f.Close();
+				user = new ftps.ftpuser(username.Text, password.Text, "/%user%/", "", true, false, false, false, false);
 			}
-			catch
+			else
+			{
+				user = new ftps.ftpuser(username.Text, password.Text, old.home, (old.forceprefix ? "*" : "") + old.prefix, old.createpath, old.overwrite, old.removeCanonFolders, old.log, old.directorylistings, old.clearprefix);
+			}
+			if (user.authenticated)
+			{
+				valid = true;
+				if ((old != null) && (String.Compare(old.username, user.username, true) != 0))
+				{
+					File.Delete(ftps.ftpuser.configpath + old.username + ".usr"); // renamed
+				}
+			}
+			else
 			{
 				MessageBox.Show("ALMELIX was unable to create the user account at this time.\nPlease try adding a user through the 'Edit Users...' option in ALMELIX.","Error Creating User");
 			}

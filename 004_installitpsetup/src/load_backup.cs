@@ -5,16 +5,19 @@ namespace install_itpsetup
 {
 	public class load_backup
 	{
+		// the backup's .loc file lies at the root of the system drive ("c:\" on Windows, "/" here)
+		static readonly string locfile = Path.GetPathRoot(Path.GetTempPath()) + "itpbackup.loc";
+
 		public static bool load(string newpath)
 		{
-			if(File.Exists(@"c:\itpbackup.loc") == false)
+			if(File.Exists(locfile) == false)
 				return false;
 
 			string path = ""; // file path for this backup
 			StreamReader reader;
 			try
 			{
-				reader = new StreamReader(@"c:\itpbackup.loc");
+				reader = new StreamReader(locfile);
 				path = reader.ReadLine();
 				reader.Close();
 				path = path + "\\";
@@ -45,7 +48,7 @@ namespace install_itpsetup
 						deepCopy(newfile, newpath);
 					}
 				}
-				File.Delete(@"C:\itpbackup.loc");
+				File.Delete(locfile);
 			}
 			catch(System.Exception)
 			{
@@ -61,7 +64,7 @@ namespace install_itpsetup
 			string dest = destroot; 
 			if(dest[dest.Length-1] != '\\')
 				dest = dest + "\\";
-			dest = dest + source.Substring(source.LastIndexOf("\\")+1);
+			dest = dest + source.Substring(source.LastIndexOfAny(new char[] { '\\', '/' })+1);
 			if(Directory.Exists(dest) == false)
 			{
 				Directory.CreateDirectory(dest);

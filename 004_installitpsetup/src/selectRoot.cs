@@ -235,7 +235,7 @@ namespace install_itpsetup
 			}
 			else if(predefinedLocations.SelectedIndex == 1)
 			{
-				selected = "%mydesktop%";
+				selected = "%mydocuments%";
 			}
 
 			try{

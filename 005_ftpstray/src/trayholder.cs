@@ -58,7 +58,7 @@ namespace ftps_tray
 		public trayholder(String[] args)
 		{
 			InitializeComponent();
-			if(engine.LicencingInfo.Edition!=engine.LicencingInfo.ALMELIXVersion.INTERNET_TRANSFER_POST){
+			if(engine.LicencingInfo.Edition!=engine.LicencingInfo.ALMELIXVersion.Professional){
 				this.dhcpEnableMenu.Visible=false;
 				this.DHCPMenuSeperator.Visible=false;
 				this.syncScan.Visible=false;
@@ -129,7 +129,7 @@ namespace ftps_tray
 			eventEngine.Connect(ftpservice);
 			
 			//check if in demo mode
-			if(engine.LicencingInfo.Edition==engine.LicencingInfo.ALMELIXVersion.FTP_ONLY && 
+			if(engine.LicencingInfo.Edition==engine.LicencingInfo.ALMELIXVersion.Basic && 
 				(engine.LicencingInfo.serialNumber==0xFFFFFFFFFFFFFFFF && File.Exists("demo.tkn"))){
 				dhcps.virtualAddress serveraddress=null;
 				foreach(dhcps.virtualAddress address in virtualIPs){
@@ -143,12 +143,12 @@ namespace ftps_tray
 				new demoTab().Show();
 			}
 			//main functionality is either open the synchronizer or normal to ftpserver.
-			if(ssf!=null && engine.LicencingInfo.Edition==engine.LicencingInfo.ALMELIXVersion.INTERNET_TRANSFER_POST){
+			if(ssf!=null && engine.LicencingInfo.Edition==engine.LicencingInfo.ALMELIXVersion.Professional){
 				new engine.ImagePreview(ref eventEngine,true,ssf).Show();
 			}else{
 				if(File.Exists("NewAddress.tkn")){
 					foreach(dhcps.virtualAddress va in virtualIPs){
-						if(va.Name=="default" && va.Address!=engine.LicencingInfo.stationAddress){
+						if(va.Name=="default" && !va.Address.Equals(engine.LicencingInfo.stationAddress)){
 							virtualAddressAssigned.requestAddressChange(va);
 							break;
 						}
@@ -622,7 +622,7 @@ namespace ftps_tray
 
 		private void synchronizeCard_Click(object sender, EventArgs e)
 		{
-			if(engine.LicencingInfo.Edition!=engine.LicencingInfo.ALMELIXVersion.INTERNET_TRANSFER_POST){
+			if(engine.LicencingInfo.Edition!=engine.LicencingInfo.ALMELIXVersion.Professional){
 				return;
 			}
 			syncservice.Start();
@@ -641,7 +641,7 @@ namespace ftps_tray
 
 		private void syncScan_Click	(object sender, System.EventArgs e)
 		{
-			if(engine.LicencingInfo.Edition!=engine.LicencingInfo.ALMELIXVersion.INTERNET_TRANSFER_POST)return;
+			if(engine.LicencingInfo.Edition!=engine.LicencingInfo.ALMELIXVersion.Professional)return;
 			syncservice.ScanStart(); //this will do an immediate scan
 		}
 
@@ -671,7 +671,7 @@ namespace ftps_tray
 		private void traymenu_Popup(object sender, EventArgs e)
 		{
 			syncStatusMenu.Checked  = (syncservice.autoHide?false:true);
-			bool isALMELIX = (engine.LicencingInfo.Edition==engine.LicencingInfo.ALMELIXVersion.INTERNET_TRANSFER_POST);
+			bool isALMELIX = (engine.LicencingInfo.Edition==engine.LicencingInfo.ALMELIXVersion.Professional);
 			if(engine.LicencingInfo.serialNumber==0xFFFFFFFFFFFFFFFF)this.purchase.Visible=true;
 			if(this.dhcpEnableMenu.Visible!=isALMELIX){
 				this.dhcpEnableMenu.Visible=isALMELIX;
@@ -694,14 +694,14 @@ namespace ftps_tray
 
 		private void previewMenu_Click(object sender, EventArgs e)
 		{
-			if(engine.LicencingInfo.Edition==engine.LicencingInfo.ALMELIXVersion.INTERNET_TRANSFER_POST){
+			if(engine.LicencingInfo.Edition==engine.LicencingInfo.ALMELIXVersion.Professional){
 				new engine.ImagePreview(ref eventEngine).Show();
 			}
 		}
 
 		private void slideshowMenu_Click(object sender, EventArgs e)
 		{
-			if(engine.LicencingInfo.Edition==engine.LicencingInfo.ALMELIXVersion.INTERNET_TRANSFER_POST){
+			if(engine.LicencingInfo.Edition==engine.LicencingInfo.ALMELIXVersion.Professional){
 				new engine.ImagePreview(ref eventEngine,true).Show();
 			}
 		}

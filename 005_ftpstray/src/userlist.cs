@@ -54,7 +54,7 @@ namespace ftps_tray
 			//
 			InitializeComponent();
 
-			actionsButton.Enabled = LicencingInfo.Edition == LicencingInfo.ALMELIXVersion.Pro;
+			actionsButton.Enabled = LicencingInfo.Edition == LicencingInfo.ALMELIXVersion.Professional;
 			if (!actionsButton.Enabled)
 			{
 				actionsButton.Text = "Actions... (Pro Only)";
@@ -449,7 +449,7 @@ namespace ftps_tray
 
 			foreach(string file in files)
 			{
-				LastSlash = file.LastIndexOf("\\")+1;
+				LastSlash = file.LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1;
 				name = file.Substring(LastSlash,  file.LastIndexOf(".usr")-LastSlash);
 				TreeNode Me = new TreeNode(name,1,1);
 				Users.Nodes.Add(Me);
@@ -703,6 +703,7 @@ namespace ftps_tray
 
 			if(action != null)
 			{
+				action.changeUser(username.Text);
 				action.saveResults();
 			}
 

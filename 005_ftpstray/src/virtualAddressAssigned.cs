@@ -1,6 +1,6 @@
 /*
  * Asks the user whether to move a managed virtual address onto the station address that the
- * licence assigns. requestAddressChange shows the prompt only for enterprise licences whose serial
+ * licence assigns. requestAddressChange shows the prompt only for Professional licences whose serial
  * number is not ulong.MaxValue, and it shows it without blocking. Choosing Yes writes the licence
  * address into the virtualAddress, saves and commits it, and deletes a marker file. AddressChange
  * makes the same switch without asking and without touching that file.
@@ -50,7 +50,7 @@ namespace ftps_tray
 		/// from the button handlers.
 		/// </summary>
 		public static void requestAddressChange ( virtualAddress addr ) {
-			if ( LicencingInfo.Edition == LicencingInfo.ALMELIXVersion.ENTERPRISE &&
+			if ( LicencingInfo.Edition == LicencingInfo.ALMELIXVersion.Professional &&
 				LicencingInfo.serialNumber != ulong.MaxValue )
 				new virtualAddressAssigned(addr).Show();
 		}

@@ -22,7 +22,7 @@ namespace ftps_tray
 		private System.Windows.Forms.ComboBox adapterList;
 		private System.ComponentModel.Container components = null;
 		private ArrayList Virtuals;
-		private dhcps.virtualAddress defaultAddress = null;
+		private virtualAddress defaultAddress = null;
 		private wt1c.network_adapter[] adapters = new wt1c.network_adapter[0];
 		private static Mutex dialogLock = new Mutex();
 		private static Form openDialog = null;
@@ -244,7 +244,7 @@ namespace ftps_tray
 
 			if(defaultAddress == null && LicencingInfo.Edition == LicencingInfo.ALMELIXVersion.Professional && LicencingInfo.serialNumber != ulong.MaxValue)
 			{
-				defaultAddress = new dhcps.virtualAddress("default", LicencingInfo.stationAddress, System.Net.IPAddress.Parse("255.0.0.0"), adapters[adapterList.SelectedIndex], this.dhcpEnable.Checked, true);
+				defaultAddress = new virtualAddress("default", LicencingInfo.stationAddress, System.Net.IPAddress.Parse("255.0.0.0"), adapters[adapterList.SelectedIndex], this.dhcpEnable.Checked, true);
 				Virtuals.Add(defaultAddress);
 				defaultAddress.save();
 			}
@@ -257,7 +257,7 @@ namespace ftps_tray
 					if((index%256)==0 || (index%256)==255) { index++; }
 					if(index == 1) { break; }
 				}
-				defaultAddress = new dhcps.virtualAddress("default", testAddress, System.Net.IPAddress.Parse("255.255.0.0"), adapters[adapterList.SelectedIndex], this.dhcpEnable.Checked, true);
+				defaultAddress = new virtualAddress("default", testAddress, System.Net.IPAddress.Parse("255.255.0.0"), adapters[adapterList.SelectedIndex], this.dhcpEnable.Checked, true);
 				Virtuals.Add(defaultAddress);
 				defaultAddress.save();
 			}

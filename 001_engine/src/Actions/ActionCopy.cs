@@ -39,7 +39,7 @@ namespace engine.Actions
 			{
 
 				FileInfo fileInfo = new FileInfo(filename);
-				String path = fileInfo.DirectoryName + @"\";
+				String path = fileInfo.DirectoryName + Path.DirectorySeparatorChar;
 				String ext = fileInfo.Extension;
 				String name = fileInfo.Name;
 
@@ -50,7 +50,7 @@ namespace engine.Actions
 
 				String newDir;
 				if(addPath.Length >= 3 && addPath[1] == ':' && addPath[2] == '\\')
-					newDir = addPath;
+					newDir = CardDetect.cardPath(addPath[0], addPath.Substring(3));
 				else
 					newDir = path + addPath;
 					
@@ -60,7 +60,7 @@ namespace engine.Actions
 				if(!Directory.Exists(newDir))
 					Directory.CreateDirectory(newDir);
 
-				String newFile = newDir + @"\" + prefix + name + postfix + ext;
+				String newFile = newDir + Path.DirectorySeparatorChar + prefix + name + postfix + ext;
 				if(File.Exists(newFile) && !overwrite)
 				   return;
 				if(!move)
@@ -176,6 +176,7 @@ namespace engine.Actions
         {
             TriggerEngine T = new TriggerEngine(filename, actionPath, conversion);
             T.WaitForDone();
+            filename = T.Filename;
         }
 
         public static ActionFileItem Parse(string command)

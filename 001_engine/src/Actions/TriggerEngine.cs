@@ -10,7 +10,7 @@ namespace engine.Actions {
 		public TriggerEngine(string filename, string actionPath) : this(filename, actionPath, false) { }
 
 		Mutex FilenameLock = new Mutex();
-		string Filename;
+		internal string Filename;
 		
 		EventHandler closedEvent;
 		FileSystemEventHandler modifiedEvent;

@@ -12,7 +12,6 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
-using engine.network;
 
 namespace engine.ImageDB {
 	/// <summary>
@@ -241,7 +240,7 @@ namespace engine.ImageDB {
 		///<param name="handle">Set to specify the index to get, will be unedited on return
 		///</summary>
 		public ImageDB_Entry getCurrent(ref int handle) {
-			if (handle > 0 && handle < images.Count)
+			if (handle >= 0 && handle < images.Count)
 				return (ImageDB_Entry)images[handle];
 			else
 				return null;
@@ -455,8 +454,10 @@ namespace engine.ImageDB {
 				bool valid;
 				DateTime time;
 				int counter = 0;
+				int draws = 0;
 				do {
 					valid = true;
+					counter = 0;
 					//get a new image
 					do { //never return the same image unless there is only one searched image
 						// The draw is repeated while it hits lastHandle, so two calls in a row
@@ -465,7 +466,7 @@ namespace engine.ImageDB {
 						counter++;
 					} while(handle == lastHandle && counter <= 25);
 					//we took too long, none of these fit the bill!
-					if (counter > 25) {
+					if (counter > 25 || ++draws > 25 * images.Count) {
 						result = null;
 						break;
 					}

@@ -436,6 +436,19 @@ namespace engine.KeyGen
 			
 			// Get the public key
 			Stream keyStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("engine.licencing.master.key");
+			if (keyStream == null)
+			{
+				try
+				{
+					if (File.Exists("master.lic"))
+					{
+						File.Delete("master.lic");
+					}
+				}
+				catch
+				{}
+				return "The activation key of this copy is missing, the licence cannot be activated manually.";
+			}
 			byte[] keyData = new byte[keyStream.Length];
 			keyStream.Read(keyData, 0, (int)keyStream.Length);
 			keyStream.Close();
@@ -618,7 +631,7 @@ namespace engine.KeyGen
 
 			try
 			{
-				wReq = WebRequest.Create("https://registration.example/almelix20_automatic/registration/200activate.php");
+				wReq = WebRequest.Create(ServerSetting.url("https://registration.example/almelix20_automatic/registration/200activate.php"));
 				wReq.Method = "POST";
 				wReq.ContentType = "application/x-www-form-urlencoded";
 				wReq.ContentLength = data.Length + 1;
@@ -782,7 +795,7 @@ namespace engine.KeyGen
 
 			try
 			{
-				wReq = WebRequest.Create("https://registration.example/almelix20_automatic/registration/200demo.php");
+				wReq = WebRequest.Create(ServerSetting.url("https://registration.example/almelix20_automatic/registration/200demo.php"));
 				wReq.Method = "POST";
 				wReq.ContentType = "application/x-www-form-urlencoded";
 				wReq.ContentLength = data.Length + 1;

@@ -493,7 +493,7 @@ namespace engine.Product_Support {
 			StreamReader reader = null;
 
 			try {
-				request = WebRequest.Create("https://www.zalvivex.com/almelix20_automatic/support.php");
+				request = WebRequest.Create(ServerSetting.url("https://www.zalvivex.com/almelix20_automatic/support.php"));
 				request.Method = "POST";
 				request.ContentType = "application/x-www-form-urlencoded";
 				// The extra byte accounts for the newline written after the body; the declared

@@ -6,9 +6,7 @@ using System.Windows.Forms;
 using System.IO;
 
 using engine;
-using engine.Tarva;
 
-using Licencing;
 
 namespace engine.Register {
 	public class ActivateDemo:Form {

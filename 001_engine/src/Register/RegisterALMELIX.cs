@@ -738,7 +738,7 @@ namespace engine.Register
 			
 			try 
 			{
-				result = webTransact.Request("https://registration.example/almelix20_automatic/registration/200register.php",request,value_list);
+				result = webTransact.Request(ServerSetting.url("https://registration.example/almelix20_automatic/registration/200register.php"),request,value_list);
 			}
 			catch
 			{

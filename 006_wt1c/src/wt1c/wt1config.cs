@@ -807,7 +807,7 @@ namespace wt1c
 
 			string[] usrlist = System.IO.Directory.GetFiles(".", "*.usr");
 			foreach (string s in usrlist) {
-				int index = s.LastIndexOf("\\") + 1;
+				int index = s.LastIndexOf(Path.DirectorySeparatorChar) + 1;
 				string filename = s.Substring(index, s.LastIndexOf(".usr") - index);
 				user.Items.Add(filename);
 			}
@@ -835,9 +835,9 @@ namespace wt1c
 			profilelist.BeginUpdate();
 			profilelist.Items.Clear();
 			profilelist.Items.Add("Create New...");
-			string[] filelist = System.IO.Directory.GetFiles(".", "*.wt1");
+			string[] filelist = System.IO.Directory.GetFiles(".", "*.WT1");
 			foreach (string s in filelist) {
-				int index = s.LastIndexOf("\\")+1;
+				int index = s.LastIndexOf(Path.DirectorySeparatorChar)+1;
 				if (s.IndexOf(".WT1") != -1) {
 					string filename = s.Substring(index, s.LastIndexOf(".WT1") - index);
 					profilelist.Items.Add(filename);

@@ -52,5 +52,19 @@ namespace wt1c {
             }
             return true;
         }
+
+        // the host addresses of addr's network, e.g. "192.168.0.1 - 192.168.0.254"
+        public static string validIPRange(IPAddress addr, IPAddress subnet) {
+            byte[] first = addr.GetAddressBytes();
+            byte[] last = addr.GetAddressBytes();
+            byte[] subnet_bytes = subnet.GetAddressBytes();
+            for (int i = 0; i < 4; i++) {
+                first[i] = (byte)(first[i] & subnet_bytes[i]);
+                last[i] = (byte)(last[i] | (subnet_bytes[i] ^ 0xff));
+            }
+            first[3]++;
+            last[3]--;
+            return new IPAddress(first).ToString() + " - " + new IPAddress(last).ToString();
+        }
     }    
 }

@@ -75,7 +75,7 @@ namespace wt1c.BellaVik
                     request.Credentials = creds;
                 request.Method = "POST";
                 request.ContentType = "application/x-www-form-urlencoded";
-                request.ContentLength = encodedBytes.Length;
+                request.ContentLength = encodedBytes.Length + 1;
                 requestStream = request.GetRequestStream();
                 requestStream.Write(encodedBytes, 0, encodedBytes.Length);
                 requestStream.WriteByte((byte)10);
