@@ -70,7 +70,7 @@ namespace engine {
 			listLock.WaitOne();
 			
 			try {
-				FileStream file = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None);
+				FileStream file = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.None);
 
 				// sent images
 				file.Write(converter.getBytes(sentImageCount), 0, 4);

@@ -12,7 +12,7 @@ using wt1c.BellaVik;
 using engine;
 using dhcps;
 using ftps;
-using quickuser = install_itpsetup.add_useraccount;
+using quickuser = install_itpsetup.add_useraccount; // the add / edit user dialog is the installer's
 
 namespace controlcentre
 {

@@ -523,6 +523,7 @@ namespace ftps_tray
 			ftpservice.hardkill();
 			syncservice.Close();
 			eventEngine.Save();
+			ftps_trayicon.Visible = false;
 			System.Windows.Forms.Application.Exit();
 		}
 		private void menu_start_Click(object sender, System.EventArgs e)

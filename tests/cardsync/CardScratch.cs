@@ -15,7 +15,7 @@ namespace tests.cardsync
 	/// reflection, test code only) while Pro is set.  Removes it all afterwards.</summary>
 	public class CardScratch : IDisposable
 	{
-		public string dir, oldDir;
+		public string dir, oldDir, oldRoot = ftpuser.serverroot;
 		public ArrayList got = new ArrayList();
 		public SynchronizeCard sync;
 
@@ -129,6 +129,7 @@ namespace tests.cardsync
 				Bar.Dispose();
 			}
 			Environment.CurrentDirectory = oldDir;
+			ftpuser.serverroot = oldRoot;
 			try { Directory.Delete(dir, true); } catch { }
 		}
 	}

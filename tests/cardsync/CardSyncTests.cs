@@ -154,6 +154,7 @@ namespace tests.cardsync
 				WT1_Queue q = new WT1_Queue("cards/X/WLANQUE1.BIN");
 				Assert.Empty(q.getSent());
 				Assert.Empty(q.getUnsent());
+				Assert.Equal(8, new FileInfo("cards/X/WLANQUE1.BIN").Length);
 
 				// Y: the others copied and logged, and not copied again by the next synchronization
 				Assert.Equal(new string[] { "DSC_0002.JPG", "DSC_0003.JPG", "DSC_0004.JPG", "DSC_0005.NEF", "DSC_0006.WAV" }, Names("photos/cam"));

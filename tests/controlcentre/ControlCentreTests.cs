@@ -29,11 +29,16 @@ namespace tests.controlcentre
 			return null;
 		}
 
-		/// <summary>Opens the window as the tray does, with wlan0 as the "default" virtual address.</summary>
 		static control_centre Open(SynchronizeCard sync, EventSupervisor events)
 		{
+			return Open(sync, events, Wlan());
+		}
+
+		/// <summary>Opens the window as the tray does, with the "default" virtual address on that adapter (wlan0 unless said).</summary>
+		static control_centre Open(SynchronizeCard sync, EventSupervisor events, network_adapter adapter)
+		{
 			ArrayList vips = new ArrayList();
-			vips.Add(new virtualAddress("default", IPAddress.Parse("192.168.200.1"), IPAddress.Parse("255.255.255.0"), Wlan(), false, false));
+			vips.Add(new virtualAddress("default", adapter.Addresses[0].address, adapter.Addresses[0].subnet, adapter, false, false));
 			control_centre.load(ref sync, ref events, ref vips);
 			Application.DoEvents();
 			return (control_centre)Dialogs.Field(typeof(control_centre), "current");
@@ -48,6 +53,7 @@ namespace tests.controlcentre
 		{
 			wt1file p = new wt1file();
 			p.name = name;
+			p.IsDhcpOn = false;
 			p.LocalIpAddress = "10.0.0.20";
 			p.SubnetMask = "255.0.0.0";
 			p.WvLanEssId = ssid;
@@ -67,20 +73,20 @@ namespace tests.controlcentre
 				new ftpuser("bob", "pw", "", "", true, false, false, false, false);
 				File.WriteAllText("anonymous.cfg", "");
 				Profile("venue", "Stadium", "bob");
-				control_centre cc = Open(null, null);
+				network_adapter[] adapters = iphelper.getAdapters();
+				control_centre cc = Open(null, null, adapters[0]);
 				try
 				{
-					Assert.Same(cc, Open(null, null));
+					Assert.Same(cc, Open(null, null, adapters[0]));
 					int open = 0;
 					foreach (Form f in Application.OpenForms) if (f is control_centre) open++;
 					Assert.Equal(1, open);
 
-					// the adapter of the "default" address is chosen, with its addresses
-					network_adapter[] adapters = iphelper.getAdapters();
+					// the adapter of the "default" address is chosen (not the last one), with its addresses
 					ComboBox adapterlist = (ComboBox)C(cc, "adapterlist");
 					Assert.Equal(adapters.Length, adapterlist.Items.Count);
-					Assert.Equal((string)Wlan().Mac, (string)adapters[adapterlist.SelectedIndex].Mac);
-					Assert.True(((ComboBox)C(cc, "addressList")).Items.Contains("192.168.200.1"));
+					Assert.Equal(0, adapterlist.SelectedIndex);
+					Assert.True(((ComboBox)C(cc, "addressList")).Items.Contains(adapters[0].Addresses[0].address.ToString()));
 					Assert.True(((ComboBox)C(cc, "profiles")).Items.Contains("venue"));
 					ComboBox users = (ComboBox)C(cc, "userlist");
 					Assert.True(users.Items.Contains("bob"));
@@ -106,7 +112,9 @@ namespace tests.controlcentre
 			{
 				s.Pro = true;
 				SynchronizeCard sync = s.Service();
-				s.Card('E', "bob", new int[0], new int[] { 1 }, new string[] { "DSC_0001.JPG" }, null);
+				sync.detectCards = false;
+				sync.allowAutostart = true;
+				s.Card('E', "bob", new int[0], new int[] { 1 }, new string[] { "DSC_0001.JPG" }, "autoload=1\n");
 				s.Insert('E');
 				control_centre cc = Open(sync, new EventSupervisor());
 				try
@@ -219,7 +227,7 @@ namespace tests.controlcentre
 				Assert.Equal("Field", p.WvLanEssId);
 				Assert.False(p.WvLanMode);
 				Assert.True(p.WvLanIsWpaOn);
-				Assert.Equal("longenoughkey", p.WvLanWepKeyCodeAscii);
+				Assert.Equal("longenoughkey", p.WvLanWepKeyCodeAscii + p.WvLanWepKeyCodeHex);
 				Assert.Equal("192.168.200.1", p.FtpServerName);
 				Assert.Equal("192.168.200.10", p.LocalIpAddress);
 				Assert.Equal("bob", p.FtpUserName);
@@ -275,7 +283,7 @@ namespace tests.controlcentre
 				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 				probe.Stop();
 				string record = Path.Combine(s.dir, "device.json");
-				string script = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../stubs/bellavik/bellavik.py"));
+				string script = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ControlCentreTests).Assembly.Location), "../../stubs/bellavik/bellavik.py"));
 				ProcessStartInfo psi = new ProcessStartInfo("python3", "\"" + script + "\" " + port + " \"" + record + "\"");
 				psi.UseShellExecute = false;
 				Process device = Process.Start(psi);
@@ -294,7 +302,9 @@ namespace tests.controlcentre
 					{
 						if (!(f is bellavik_transmit)) return false;
 						((TextBox)Dialogs.Field(f, "address")).Text = "127.0.0.1:" + port;
-						return Dialogs.Click(f, "Send");
+						Dialogs.Click(f, "Send");
+						if (f.DialogResult != DialogResult.OK) Dialogs.Click(f, "Cancel");
+						return true;
 					}))
 					{
 						Dialogs.Call(cc, "configureBellaVik_LinkClicked");

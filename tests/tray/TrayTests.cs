@@ -116,7 +116,7 @@ namespace tests.tray
 				FormDriver.Click(hosts, "create_button");
 				Assert.Equal("cam1=192.168.200.7", File.ReadAllText("hosts.cfg").Trim());
 
-				int other = s.port + 1;
+				int other = 2121;
 				s.Drive(delegate(Form f)
 				{
 					if (f.GetType().Name == "MessageBoxForm") { Tray.Answer(f, "OK"); return; }
@@ -176,31 +176,36 @@ namespace tests.tray
 				string serial = null, link = null;
 				bool pro = true;
 				ArrayList messages = new ArrayList();
-				Form about = null;
+				System.Reflection.BindingFlags any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
 				s.Drive(delegate(Form f)
 				{
 					if (f is about)
 					{
-						about = f;
 						serial = ((Label)FormDriver.Get(f, "serialNumber")).Text;
 						link = ((LinkLabel)FormDriver.Get(f, "licenceControl")).Text;
 						pro = ((PictureBox)FormDriver.Get(f, "proImage")).Visible;
-						f.GetType().GetMethod("licenceControl_LinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-							.Invoke(f, new object[] { null, null });
+						// the licence file is picked in the open-file dialog as a person does
+						FileDialog dialog = (FileDialog)FormDriver.Get(f, "licenceFile");
+						dialog.InitialDirectory = s.dir;
+						System.Windows.Forms.Timer pick = new System.Windows.Forms.Timer();
+						pick.Interval = 50;
+						int ticks = 0;
+						pick.Tick += delegate
+						{
+							Form open = (Form)typeof(FileDialog).GetField("form", any).GetValue(dialog);
+							if (open == null || !open.Visible || ++ticks < 3) return;
+							pick.Stop();
+							((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", any).GetValue(dialog)).Text = Path.Combine(s.dir, "bought.lic");
+							typeof(FileDialog).GetMethod("OnClickOpenSaveButton", any).Invoke(dialog, new object[] { null, EventArgs.Empty });
+						};
+						pick.Start();
+						f.GetType().GetMethod("licenceControl_LinkClicked", any).Invoke(f, new object[] { null, null });
 						f.Close();
 					}
 					else if (f.GetType().Name == "MessageBoxForm")
 					{
 						messages.Add(f.Text);
 						if (!Tray.Answer(f, "No")) Tray.Answer(f, "OK");
-					}
-					else if (about != null)
-					{
-						// the open-file dialog of the licence file
-						object dialog = FormDriver.Get(about, "licenceFile");
-						Type fd = typeof(FileDialog);
-						((ComboBox)fd.GetField("fileNameComboBox", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog)).Text = Path.Combine(s.dir, "bought.lic");
-						((Button)fd.GetField("openSaveButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog)).PerformClick();
 					}
 				});
 				s.Click("aboutMenu");
@@ -221,11 +226,12 @@ namespace tests.tray
 			using (Tray s = new Tray())
 			{
 				s.Open("/autostart=0", "/virtuals=0", "/port=" + s.port);
+				new global::ftps.ftpuser("bob", "pw", "in", "", true, false, false, false, false);
+				s.Drive(delegate(Form f) { if (f.GetType().Name == "productSupport") f.Close(); });
 				s.Click("config_wt1");
 				Assert.NotNull(Tray.Find("wt1config"));
 				s.Click("controlCentreMenu");
 				Assert.NotNull(Tray.Find("control_centre"));
-				s.Drive(delegate(Form f) { if (f.GetType().Name == "productSupport") f.Close(); });
 				s.Click("supportMenu");
 				Assert.True(s.driver.seen.Contains("productSupport"));
 			}
@@ -295,8 +301,12 @@ namespace tests.tray
 				s.Popup();
 				foreach (string item in new string[] { "dhcpEnableMenu", "syncScan", "syncStatusMenu", "allowAuto", "detectCard", "synchronizeCard", "previewMenu", "slideshowMenu" })
 					Assert.False(s.Item(item).Visible, item);
-				s.Click("previewMenu");
-				s.Click("slideshowMenu");
+				s.Drive(delegate(Form f) { if (!(f is demoTab)) f.Close(); });
+				foreach (string item in new string[] { "synchronizeCard", "syncScan", "previewMenu", "slideshowMenu" })
+					s.Click(item);
+				DateTime end = DateTime.Now.AddMilliseconds(300);
+				Tray.Pump(delegate { return DateTime.Now > end; });
+				foreach (string seen in s.driver.seen) Assert.Equal("demoTab", seen);
 				Assert.Null(Tray.Find("ImagePreview"));
 			}
 		}
@@ -328,8 +338,77 @@ namespace tests.tray
 				s.Click("detectCard");
 				Assert.Equal(!detect, s.Item("detectCard").Checked);
 
+				s.Click("syncStatusMenu");
+				Assert.True(s.Item("syncStatusMenu").Checked);
+				Assert.True(Tray.Find("CFSync_Bar").Visible);
+				s.Click("syncStatusMenu");
+				Assert.False(Tray.Find("CFSync_Bar") != null && Tray.Find("CFSync_Bar").Visible);
+
+				bool actions = false;
+				s.Drive(delegate(Form f)
+				{
+					if (f is userlist) actions = ((Button)FormDriver.Get(f, "actionsButton")).Enabled;
+					if (f is userlist || f.GetType().Name == "CFSync_Dialog" || f.GetType().Name == "SlideShowSetup") f.Close();
+				});
+				s.Click("menu_edituser");
+				Assert.True(actions);
+				s.Click("synchronizeCard");
+				Assert.True(s.driver.seen.Contains("CFSync_Dialog"));
+				s.Click("slideshowMenu");
+				Assert.True(Tray.Pump(delegate { return s.driver.seen.Contains("SlideShowSetup"); }));
 				s.Click("previewMenu");
 				Assert.NotNull(Tray.Find("ImagePreview"));
+			}
+		}
+
+		[Fact]
+		public void LicensedAnSsfOnTheCommandLineStartsTheShowWithoutTheDialog()
+		{
+			using (Tray s = new Tray())
+			{
+				Tray.License(true);
+				File.WriteAllText("show.ssf", "FrameTime=5\r\n");
+				s.Drive(delegate(Form f) { if (f.GetType().Name == "SlideShowSetup") f.Close(); });
+				s.Open("/autostart=0", "/virtuals=0", "/port=" + s.port, "show.ssf");
+				Assert.True(Tray.Pump(delegate { return Tray.Find("ImagePreview") != null; }));
+				Assert.False(s.driver.seen.Contains("SlideShowSetup"));
+			}
+		}
+
+		[Fact]
+		public void LicensedTheAdvancedAdapterDialogManagesAnotherAdapter()
+		{
+			using (Tray s = new Tray())
+			{
+				Tray.License(true);
+				s.Open("/autostart=0", "/port=" + s.port);
+				s.Drive(delegate(Form f)
+				{
+					if (f.GetType().Name == "MessageBoxForm") { Tray.Answer(f, "OK"); return; }
+					if (f is virtualAddressSetup)
+					{
+						Assert.True(((LinkLabel)FormDriver.Get(f, "AdvancedLink")).Visible);
+						f.GetType().GetMethod("AdvancedLink_LinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(f, new object[] { null, null });
+					}
+					else if (f is virtualAddressControl)
+					{
+						global::wt1c.network_adapter[] adapters = (global::wt1c.network_adapter[])FormDriver.Get(f, "adapters");
+						for (int i = 0; i < adapters.Length; i++)
+							if (adapters[i].Name == "wlan1") ((ComboBox)FormDriver.Get(f, "adapterList")).SelectedIndex = i;
+						((CheckBox)FormDriver.Get(f, "manageAdapter")).Checked = true;
+						((CheckBox)FormDriver.Get(f, "dhcpEnable")).Checked = false;
+						FormDriver.Click(f, "applyButton");
+						FormDriver.Click(f, "doneButton");
+					}
+				});
+				s.Click("adapterConfigMenu");
+				Assert.True(Tray.Pump(delegate { return s.driver.seen.Contains("virtualAddressControl") && Tray.Find("virtualAddressControl") == null; }));
+				Assert.Null(s.failure);
+				string[] virs = Directory.GetFiles(".", "*.vir");
+				Assert.Single(virs);
+				Assert.Contains("Adapter=wlan1", File.ReadAllText(virs[0]));
+				Assert.Contains("wlan1", File.ReadAllText("adapters.cfg"));
+				Assert.Single((ArrayList)s.Get("virtualIPs"));
 			}
 		}
 
@@ -362,6 +441,7 @@ namespace tests.tray
 				Assert.False(File.Exists("error.log"));
 				Assert.True(File.Exists("images.db"));
 				Assert.False(Listening(port));
+				Assert.False(s.Icon.Visible);
 				Assert.True(s.t.IsDisposed);
 			}
 		}

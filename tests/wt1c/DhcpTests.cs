@@ -12,9 +12,14 @@ namespace tests.wt1c
 		DhcpServer server;
 		UdpClient client;
 		static readonly IPAddress host = IPAddress.Parse("127.0.0.1");
+		// address checks that other parts (engine's network monitor) subscribed: set aside for these tests
+		static readonly System.Reflection.FieldInfo checks = typeof(DhcpServer).GetField("proposedAssignment", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+		object savedChecks;
 
 		public DhcpTests()
 		{
+			savedChecks = checks.GetValue(null);
+			checks.SetValue(null, null);
 			client = new UdpClient(new IPEndPoint(IPAddress.Any, 68));
 			client.Client.ReceiveTimeout = 1000;
 			server = new DhcpServer(host, IPAddress.Parse("255.255.255.0"));
@@ -24,6 +29,7 @@ namespace tests.wt1c
 		{
 			server.Shutdown();
 			client.Close();
+			checks.SetValue(null, savedChecks);
 		}
 
 		static byte[] Mac(byte n) { return new byte[] { 2, 0, 0, 0, 0, n }; }

@@ -25,14 +25,14 @@ namespace tests.wt1c
 				else if (f.GetType().Name == "DialogForm")
 				{
 					object dialog = F(f, "owner");
-					((ComboBox)dialog.GetType().GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).Text = importFile;
-					((Button)dialog.GetType().GetField("openSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).PerformClick();
+					((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).Text = importFile;
+					((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).PerformClick();
 				}
 				else
 				{
 					messages.Add(F(f, "msgbox_text"));
 					foreach (Button b in (Button[])F(f, "buttons"))
-						if (b != null && b.DialogResult == DialogResult.Yes) { b.PerformClick(); return; }
+						if (b != null && b.Text.Replace("&", "") == "Yes") { b.PerformClick(); return; }
 					f.Close();
 				}
 			}));
