@@ -248,7 +248,8 @@ namespace engine
 			CFSync_Control[] running = (CFSync_Control[])synchronizers.ToArray(typeof(CFSync_Control));
 			syncLock.ReleaseMutex();
 			foreach(CFSync_Control sync in running)
-				sync.Abort();
+				if (sync.running)
+					sync.Abort();
 			DateTime limit = DateTime.Now.AddSeconds(30);
 			foreach(CFSync_Control sync in running)
 			{

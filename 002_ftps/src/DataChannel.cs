@@ -432,7 +432,7 @@ namespace ftps {
                 }
                 else
                 {
-                    outputstringbuilder.Append("0 Jan 1 00:00 " + s.Substring(s.LastIndexOf("\\") + 1) + "\n");
+                    outputstringbuilder.Append("0 Jan 1 00:00 " + s.Substring(s.LastIndexOfAny(new char[] { '\\', '/' }) + 1) + "\n");
                 }
 
             }
@@ -451,7 +451,7 @@ namespace ftps {
             StringBuilder outputstringbuilder = new StringBuilder(".\n", 512);
             foreach (String s in owner.fileList)
             {
-                outputstringbuilder.Append(s.Substring(s.LastIndexOf("\\") + 1) + "\n");
+                outputstringbuilder.Append(s.Substring(s.LastIndexOfAny(new char[] { '\\', '/' }) + 1) + "\n");
             }
             send_string(outputstringbuilder.ToString());
         }

@@ -29,6 +29,7 @@ namespace tests.cardsync
 			ftpuser.serverroot = "";
 			new ftpuser("bob", "pw", "photos", "", true, false, false, false, false);
 			Directory.CreateDirectory("cards");
+			Pro = false;
 		}
 
 		public bool Pro

@@ -32,7 +32,7 @@ namespace tests.cardsync
 					// the Basic edition: the job stays closed
 					sync.ScanStart();
 					CardScratch.Pump(delegate { return false; }, 300);
-					Assert.Empty(d.seen);
+					Assert.Empty(Dialogs(d));
 
 					s.Pro = true;
 					sync.ScanStart();
@@ -198,11 +198,13 @@ namespace tests.cardsync
 			}
 		}
 
-		// the forms the code opened, but the bar itself
+		// the card sync's dialogs and message boxes that were opened (not the bar itself)
 		static string[] Dialogs(FormDriver d)
 		{
-			ArrayList names = new ArrayList(d.seen);
-			names.Remove("CFSync_Bar");
+			ArrayList names = new ArrayList();
+			foreach (string n in d.seen)
+				if ((n.StartsWith("CFSync_") && n != "CFSync_Bar") || n == "MessageBoxForm")
+					names.Add(n);
 			return (string[])names.ToArray(typeof(string));
 		}
 

@@ -21,9 +21,6 @@ namespace tests.engine
 		[Fact]
 		public void TwoMonitorsShareTheirAddressTablesAndTheLowerSerialIsMaster()
 		{
-			// The test namespace has no default route, and Linux sends to 255.255.255.255 only
-			// along a route: give the broadcasts one over the camera adapter.
-			Process.Start("ip", "route replace 255.255.255.255/32 dev wlan0").WaitForExit();
 			using (SupportScratch s = new SupportScratch())
 			{
 				NetworkMonitor low = new NetworkMonitor(5);

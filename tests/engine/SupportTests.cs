@@ -25,7 +25,7 @@ namespace tests.engine
 			using (SupportDialogs dialogs = new SupportDialogs())
 			{
 				File.WriteAllText("bob.usr", "username=bob\r\npassword=hunter22\r\nroot=bob\r\n");
-				File.WriteAllText("d2x.wt1", "essid=cams\r\nkey=hunter22\r\n");
+				File.WriteAllText("d2x.WT1", "essid=cams\r\nkey=hunter22\r\n");
 				File.WriteAllText("adapters.vir", "wlan0=192.168.200.1\r\n");
 				File.WriteAllText("ftp.log", "bob stored DSC_0001.JPG\r\n");
 

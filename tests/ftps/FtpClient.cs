@@ -90,6 +90,18 @@ namespace tests.ftps
 			return r.StartsWith("150") ? Reply() : r;
 		}
 
+		/// <summary>PASV then a listing command; returns what came over the data connection.</summary>
+		public string List(string cmd)
+		{
+			Match m = Regex.Match(Cmd("PASV"), @"(\d+),(\d+),(\d+),(\d+),(\d+),(\d+)");
+			TcpClient d = new TcpClient("127.0.0.1", int.Parse(m.Groups[5].Value) * 256 + int.Parse(m.Groups[6].Value));
+			Cmd(cmd);
+			string text = new StreamReader(d.GetStream(), Encoding.ASCII).ReadToEnd();
+			d.Close();
+			Reply();
+			return text;
+		}
+
 		public void Dispose() { try { tcp.Close(); } catch { } }
 	}
 }

@@ -20,7 +20,7 @@ namespace tests.ftps
 			using (FtpScratch s = new FtpScratch())
 			{
 				File.WriteAllText("setup.cfg", "root=" + Path.Combine(s.dir, "store") + "\r\n");
-				new ftpuser("bob", "secret", "cams/bob", "", true, false, false, false, false);
+				new ftpuser("bob", "secret", "cams/bob", "", true, false, false, false, true);
 				s.Start();
 				ArrayList got = new ArrayList();
 				s.server.ImageRecievedEvent += delegate(string f, string u) { lock (got) got.Add(u + "|" + f); };
@@ -32,6 +32,8 @@ namespace tests.ftps
 					Assert.StartsWith("226", c.Put("day1/DSC_0001.JPG", Encoding.ASCII.GetBytes("another picture")));
 					// a retransmit of the same data is not stored a second time
 					Assert.StartsWith("226", c.Put("day1/DSC_0001.JPG", jpeg));
+					// the session's file list names the files alone
+					Assert.Equal(".\nDSC_0001.JPG\nDSC_0002.JPG\nDSC_0001.1.JPG\nDSC_0001.JPG\n", c.List("NLST"));
 				}
 				WaitFor(delegate { return got.Count == 4; });
 				Assert.Equal(4, got.Count);

@@ -96,21 +96,21 @@ namespace tests.wt1c
 		public void OtherServersOfferWithdrawsDeclineConflictsReleaseFrees()
 		{
 			IPAddress offered, none;
-			Send(1, 10, Mac(1), null, null, null);
+			Send(1, 10, Mac(11), null, null, null);
 			Assert.Equal(2, Receive(10, out offered));
-			Send(3, 10, Mac(1), null, offered, IPAddress.Parse("127.0.0.9"));
+			Send(3, 10, Mac(11), null, offered, IPAddress.Parse("127.0.0.9"));
 			Assert.Equal(0, Receive(10, out none));
-			Assert.False(server.isLease(Mac(1)));
+			Assert.False(server.isLease(Mac(11)));
 
-			IPAddress again = Lease(11, Mac(2));
+			IPAddress again = Lease(11, Mac(12));
 			Assert.Equal(offered, again);
-			Send(4, 12, Mac(2), null, again, host);					// DECLINE: address in use
-			IPAddress next = Lease(13, Mac(3));
+			Send(4, 12, Mac(12), null, again, host);					// DECLINE: address in use
+			IPAddress next = Lease(13, Mac(13));
 			Assert.Equal("127.0.0.4", next.ToString());
-			Assert.False(server.isLease(Mac(2)));
+			Assert.False(server.isLease(Mac(12)));
 
-			Send(7, 14, Mac(3), next, null, host);					// RELEASE
-			Assert.Equal(next, Lease(15, Mac(4)));
+			Send(7, 14, Mac(13), next, null, host);					// RELEASE
+			Assert.Equal(next, Lease(15, Mac(14)));
 		}
 	}
 }

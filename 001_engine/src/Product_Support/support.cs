@@ -276,7 +276,7 @@ namespace engine.Product_Support {
 			appendType("*.cfg", "Configuration Files", false);
 			// Only this pass passes true, so only camera profile contents go through
 			// removePasswords.
-			appendType("*.wt1", "Camera Profiles", true);
+			appendType("*.WT1", "Camera Profiles", true);
             appendType("*.log", "Log Files", false);
 		}
 

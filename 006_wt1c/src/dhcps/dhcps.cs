@@ -89,7 +89,7 @@ namespace dhcps
 			{
 				if (this.incomming!=null)
 				{
-					this.incomming.Shutdown(SocketShutdown.Both);
+					try { this.incomming.Shutdown(SocketShutdown.Both); } catch {} // an unconnected UDP socket may refuse shutdown
 					this.incomming.Close();
 					this.incomming=null;
 				}
@@ -104,7 +104,7 @@ namespace dhcps
 			{
 			if (this.outgoing!=null)
 			{
-				this.outgoing.Shutdown(SocketShutdown.Both);
+				try { this.outgoing.Shutdown(SocketShutdown.Both); } catch {}
 				this.outgoing.Close();
 				
 			}} 
