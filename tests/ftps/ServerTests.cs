@@ -130,9 +130,14 @@ namespace tests.ftps
 				s.server.killclient();
 				WaitFor(delegate { try { return c.Cmd("NOOP") == null; } catch { return true; } });
 				s.server.kill();
-				WaitFor(delegate { return s.server.getstatus() == 0; });
+				Func<bool> refused = delegate
+				{
+					try { new System.Net.Sockets.TcpClient("127.0.0.1", s.port).Close(); return false; }
+					catch (System.Net.Sockets.SocketException) { return true; }
+				};
+				WaitFor(refused);
+				Assert.True(refused());
 				Assert.Equal(0, s.server.getstatus());
-				Assert.Throws<System.Net.Sockets.SocketException>(delegate { new System.Net.Sockets.TcpClient("127.0.0.1", s.port); });
 				c.Dispose();
 			}
 		}
