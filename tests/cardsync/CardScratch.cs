@@ -13,18 +13,14 @@ namespace tests.cardsync
 	/// <summary>A scratch working directory with the user bob (pw, home photos/) and memory cards
 	/// made under staging/ and inserted by moving them into cards/; the licence is licensed (by
 	/// reflection, test code only) while Pro is set.  Removes it all afterwards.</summary>
-	public class CardScratch : IDisposable
+	public class CardScratch : Scratch
 	{
-		public string dir, oldDir, oldRoot = ftpuser.serverroot;
+		public string oldRoot = ftpuser.serverroot;
 		public ArrayList got = new ArrayList();
 		public SynchronizeCard sync;
 
 		public CardScratch()
 		{
-			oldDir = Environment.CurrentDirectory;
-			dir = Path.Combine(Path.GetTempPath(), "card" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			Environment.CurrentDirectory = dir;
 			ftpuser.configpath = "";
 			ftpuser.serverroot = "";
 			new ftpuser("bob", "pw", "photos", "", true, false, false, false, false);
@@ -34,11 +30,7 @@ namespace tests.cardsync
 
 		public bool Pro
 		{
-			set
-			{
-				object lic = typeof(Licencing).GetProperty("licence", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null, null);
-				lic.GetType().GetField("validLicence", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(lic, value);
-			}
+			set { Licensed(value); }
 		}
 
 		/// <summary>The service the tray makes, with every received file recorded as "user|file".</summary>
@@ -82,17 +74,6 @@ namespace tests.cardsync
 			get { lock (got) return got.Count; }
 		}
 
-		/// <summary>Runs the message loop until cond holds or ms pass.</summary>
-		public static void Pump(Func<bool> cond, int ms)
-		{
-			DateTime end = DateTime.Now.AddMilliseconds(ms);
-			while (!cond() && DateTime.Now < end)
-			{
-				Application.DoEvents();
-				Thread.Sleep(10);
-			}
-		}
-
 		public Form Bar
 		{
 			get { return (Form)FormDriver.Get(sync, "bar"); }
@@ -107,7 +88,7 @@ namespace tests.cardsync
 		/// <summary>Waits until every synchronization on the bar has ended.</summary>
 		public void Idle()
 		{
-			Pump(delegate
+			WaitFor(delegate
 			{
 				foreach (object c in Running)
 					if (!(bool)c.GetType().GetProperty("isDone", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(c, null))
@@ -121,7 +102,7 @@ namespace tests.cardsync
 			return Directory.GetFiles("cards/" + letter + "/DCIM/100NCD2H");
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			Pro = false;
 			if (sync != null)
@@ -129,9 +110,8 @@ namespace tests.cardsync
 				sync.Close();
 				Bar.Dispose();
 			}
-			Environment.CurrentDirectory = oldDir;
 			ftpuser.serverroot = oldRoot;
-			try { Directory.Delete(dir, true); } catch { }
+			base.Dispose();
 		}
 	}
 }

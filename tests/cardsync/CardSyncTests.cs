@@ -31,12 +31,12 @@ namespace tests.cardsync
 				{
 					// the Basic edition: the job stays closed
 					sync.ScanStart();
-					CardScratch.Pump(delegate { return false; }, 300);
+					Scratch.WaitFor(delegate { return false; }, 300);
 					Assert.Empty(Dialogs(d));
 
 					s.Pro = true;
 					sync.ScanStart();
-					CardScratch.Pump(delegate { lock (library) return s.Got == 3 && library.Count == 2; }, 10000);
+					Scratch.WaitFor(delegate { lock (library) return s.Got == 3 && library.Count == 2; }, 10000);
 					s.Idle();
 					Assert.Equal(new string[] { "CFSync_Dialog" }, Dialogs(d));
 				}
@@ -85,7 +85,7 @@ namespace tests.cardsync
 				}))
 				{
 					sync.Start();
-					CardScratch.Pump(delegate { return s.Got == 3; }, 10000);
+					Scratch.WaitFor(delegate { return s.Got == 3; }, 10000);
 					s.Idle();
 					Assert.Equal(new string[] { "CFSync_Dialog", "MessageBoxForm", "CFSync_Login" }, Dialogs(d));
 				}
@@ -120,12 +120,12 @@ namespace tests.cardsync
 				{
 					sync.detectCards = false;
 					s.Insert('X');
-					CardScratch.Pump(delegate { return false; }, 1000);
+					Scratch.WaitFor(delegate { return false; }, 1000);
 					Assert.Equal(0, s.Got);
 
 					sync.detectCards = true;
 					s.Insert('Y');
-					CardScratch.Pump(delegate { return s.Got == 1; }, 10000);
+					Scratch.WaitFor(delegate { return s.Got == 1; }, 10000);
 					s.Idle();
 					Assert.Empty(Dialogs(d));
 				}
@@ -146,7 +146,7 @@ namespace tests.cardsync
 				SynchronizeCard sync = s.Service();
 				s.Pro = true;
 				sync.ScanStart();
-				CardScratch.Pump(delegate { return s.Got == 5; }, 10000);
+				Scratch.WaitFor(delegate { return s.Got == 5; }, 10000);
 				s.Idle();
 
 				// X: the waiting JPEG copied, then every sent file deleted and the sent list cleared
@@ -160,7 +160,7 @@ namespace tests.cardsync
 				Assert.Equal(new string[] { "DSC_0002.JPG", "DSC_0003.JPG", "DSC_0004.JPG", "DSC_0005.NEF", "DSC_0006.WAV" }, Names("photos/cam"));
 				Assert.Equal(3, File.ReadAllLines("cards/Y/almelix_queue.dat").Length);
 				sync.ScanStart();
-				CardScratch.Pump(delegate { return false; }, 1000);
+				Scratch.WaitFor(delegate { return false; }, 1000);
 				s.Idle();
 				Assert.Equal(5, s.Got);
 				Assert.Equal(3, File.ReadAllLines("cards/Y/almelix_queue.dat").Length);

@@ -136,10 +136,10 @@ namespace tests.controlcentre
 						s.Idle();
 						Assert.Equal(1, s.Got);
 						Dialogs.Call(cc, "Slideshow_LinkClicked");
-						CardScratch.Pump(delegate { return d.Saw("Setup Slideshow"); }, 5000);
+						Scratch.WaitFor(delegate { return d.Saw("Setup Slideshow"); }, 5000);
 						Assert.True(d.Saw("Setup Slideshow"));
 						Dialogs.Call(cc, "preview_LinkClicked");
-						CardScratch.Pump(delegate { return reviews.Count == 1; }, 5000);
+						Scratch.WaitFor(delegate { return reviews.Count == 1; }, 5000);
 						Assert.Equal(1, reviews.Count);
 					}
 				}
@@ -278,23 +278,12 @@ namespace tests.controlcentre
 			using (FtpScratch s = new FtpScratch())
 			{
 				new ftpuser("bob", "pw", "", "", true, false, false, false, false);
-				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
+				int port = Scratch.FreePort();
 				string record = Path.Combine(s.dir, "device.json");
-				string script = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ControlCentreTests).Assembly.Location), "../../stubs/bellavik/bellavik.py"));
-				ProcessStartInfo psi = new ProcessStartInfo("python3", "\"" + script + "\" " + port + " \"" + record + "\"");
-				psi.UseShellExecute = false;
-				Process device = Process.Start(psi);
 				control_centre cc = null;
+				StandIn device = new StandIn("bellavik/bellavik.py", port, record);
 				try
 				{
-					for (int i = 0; i < 100; i++)
-					{
-						try { new TcpClient("127.0.0.1", port).Close(); break; }
-						catch (SocketException) { Thread.Sleep(50); }
-					}
 					cc = Open(null, null);
 					((TextBox)C(cc, "SSID")).Text = "Field";
 					((ComboBox)C(cc, "userlist")).SelectedItem = "bob";
@@ -314,8 +303,7 @@ namespace tests.controlcentre
 				finally
 				{
 					if (cc != null) cc.Close();
-					device.Kill();
-					device.WaitForExit();
+					device.Dispose();
 				}
 				string sent = File.ReadAllText(record);
 				Assert.Contains("\"lstWirelessNetworks\": \"Field\"", sent);

@@ -18,19 +18,9 @@ namespace tests.engine
 	/// <summary>Files that the FTP server receives run their user's actions and reach the image library.</summary>
 	public class ActionsTests
 	{
-		/// <summary>Test code only: puts the licence into the licensed state, or back to what the program loads itself.</summary>
-		internal static void SetPro(bool on)
-		{
-			Licence store = null;
-			if (on)
-			{
-				store = new Licence(false);
-				typeof(Licence).GetField("validLicence", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(store, true);
-			}
-			typeof(Licencing).GetField("licenceStore", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, store);
-		}
+		static void SetPro(bool on) { Scratch.Licensed(on); }
 
-		static void WaitFor(Func<bool> cond) { for (int i = 0; i < 500 && !cond(); i++) Thread.Sleep(10); }
+		static void WaitFor(Func<bool> cond) { Scratch.WaitFor(cond, 5000); }
 
 		static byte[] picture = Encoding.ASCII.GetBytes("picture data");
 

@@ -9,23 +9,20 @@ namespace tests.engine
 	/// <summary>The image library (ImageDatabase) behind the licence gate, in a scratch working directory.</summary>
 	public class ImageLibraryTests : IDisposable
 	{
-		string dir, oldDir;
+		Scratch scratch = new Scratch();
+		string dir;
 		static readonly DateTime day = new DateTime(2026, 3, 1, 12, 0, 0);
 
 		public ImageLibraryTests()
 		{
-			oldDir = Environment.CurrentDirectory;
-			dir = Path.Combine(Path.GetTempPath(), "imglib" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			Environment.CurrentDirectory = dir;
-			ActionsTests.SetPro(true);
+			dir = scratch.dir;
+			Scratch.Licensed(true);
 		}
 
 		public void Dispose()
 		{
-			ActionsTests.SetPro(false);
-			Environment.CurrentDirectory = oldDir;
-			try { Directory.Delete(dir, true); } catch { }
+			Scratch.Licensed(false);
+			scratch.Dispose();
 		}
 
 		string Picture(string name)

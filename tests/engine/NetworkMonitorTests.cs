@@ -16,7 +16,7 @@ namespace tests.engine
 			return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(o);
 		}
 
-		static void WaitFor(Func<bool> cond) { for (int i = 0; i < 300 && !cond(); i++) Thread.Sleep(20); }
+		static void WaitFor(Func<bool> cond) { Scratch.WaitFor(cond, 6000); }
 
 		[Fact]
 		public void TwoMonitorsShareTheirAddressTablesAndTheLowerSerialIsMaster()

@@ -10,35 +10,9 @@ using System.Windows.Forms;
 
 namespace tests.engine
 {
-	/// <summary>A scratch working directory, removed again on Dispose.</summary>
-	class SupportScratch : IDisposable
+	/// <summary>A scratch working directory with the program's server setting.</summary>
+	class SupportScratch : Scratch
 	{
-		public string dir;
-		string old;
-
-		public SupportScratch()
-		{
-			old = Environment.CurrentDirectory;
-			dir = Path.Combine(Path.GetTempPath(), "engine-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			Environment.CurrentDirectory = dir;
-		}
-
-		public void Dispose()
-		{
-			Environment.CurrentDirectory = old;
-			try { Directory.Delete(dir, true); } catch { }
-		}
-
-		public static int FreePort()
-		{
-			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-			l.Start();
-			int port = ((IPEndPoint)l.LocalEndpoint).Port;
-			l.Stop();
-			return port;
-		}
-
 		/// <summary>Points the program's server setting (server.cfg) at 127.0.0.1:port.</summary>
 		public static void PointServerAt(int port)
 		{
@@ -47,35 +21,21 @@ namespace tests.engine
 	}
 
 	/// <summary>stubs/server/server.py on a free 127.0.0.1 port, storing what it gets in store/.</summary>
-	class SupportStandIn : IDisposable
+	class SupportStandIn : StandIn
 	{
 		public string store;
-		Process process;
 
-		public SupportStandIn()
+		public SupportStandIn() : this(Scratch.FreePort(), Path.Combine(Environment.CurrentDirectory, "store")) { }
+
+		SupportStandIn(int port, string store) : base("server/server.py", port, store)
 		{
-			int port = SupportScratch.FreePort();
-			store = Path.Combine(Environment.CurrentDirectory, "store");
-			string script = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(SupportStandIn).Assembly.Location), "../../stubs/server/server.py"));
-			ProcessStartInfo psi = new ProcessStartInfo("python3", "\"" + script + "\" " + port + " \"" + store + "\"");
-			psi.UseShellExecute = false;
-			process = Process.Start(psi);
-			for (int i = 0; i < 100; i++)
-			{
-				try { new TcpClient("127.0.0.1", port).Close(); break; }
-				catch (SocketException) { Thread.Sleep(50); }
-			}
+			this.store = store;
 			SupportScratch.PointServerAt(port);
 		}
 
 		public string[] Stored(string page)
 		{
 			return Directory.Exists(store) ? Directory.GetFiles(store, "*-" + page + ".txt") : new string[0];
-		}
-
-		public void Dispose()
-		{
-			try { process.Kill(); process.WaitForExit(); } catch { }
 		}
 	}
 

@@ -10,37 +10,30 @@ using ftps;
 namespace tests.ftps
 {
 	/// <summary>A scratch working directory and an ftps server on a free port of 127.0.0.1, with a minimal FTP client.</summary>
-	public class FtpScratch : IDisposable
+	public class FtpScratch : Scratch
 	{
-		public string dir, oldDir;
 		public ftp_server server;
 		public int port;
 
 		public FtpScratch()
 		{
-			oldDir = Environment.CurrentDirectory;
-			dir = Path.Combine(Path.GetTempPath(), "ftps" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			Environment.CurrentDirectory = dir;
 			ftpuser.serverroot = null;
 		}
 
 		public void Start()
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start(); port = ((IPEndPoint)probe.LocalEndpoint).Port; probe.Stop();
+			port = FreePort();
 			server = new ftp_server(10, IPAddress.Loopback);
 			server.setPort(port);
 			server.start_parallel();
 			for (int i = 0; i < 200 && server.getstatus() != 1; i++) Thread.Sleep(10);
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			if (server != null) server.hardkill();
-			Environment.CurrentDirectory = oldDir;
 			ftpuser.serverroot = null;
-			try { Directory.Delete(dir, true); } catch { }
+			base.Dispose();
 		}
 	}
 

@@ -12,7 +12,7 @@ namespace tests.ftps
 	{
 		static byte[] jpeg = Encoding.ASCII.GetBytes("not really a jpeg");
 
-		static void WaitFor(Func<bool> cond) { for (int i = 0; i < 300 && !cond(); i++) Thread.Sleep(10); }
+		static void WaitFor(Func<bool> cond) { Scratch.WaitFor(cond, 3000); }
 
 		[Fact]
 		public void UploadsLandUnderRootAndHomeAndNumberDuplicates()

@@ -11,12 +11,12 @@ namespace tests.install
 {
 	public class InstallTests : IDisposable
 	{
-		string dir, oldDir = Environment.CurrentDirectory;
+		Scratch scratch = new Scratch();
+		string dir;
 
 		public InstallTests()
 		{
-			dir = Path.Combine(Path.GetTempPath(), "inst" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
+			dir = scratch.dir;
 			// the program the installer starts: records that it was started, and where
 			File.WriteAllText(Path.Combine(dir, "almelix.exe"), "#!/bin/sh\npwd > started.txt\n");
 			System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(dir, "almelix.exe")).WaitForExit();
@@ -25,8 +25,7 @@ namespace tests.install
 
 		public void Dispose()
 		{
-			Environment.CurrentDirectory = oldDir;
-			try { Directory.Delete(dir, true); } catch { }
+			scratch.Dispose();
 		}
 
 		// what the setup program does after copying the files (004_installitpsetup/example/setup.cs)

@@ -19,31 +19,23 @@ namespace tests.preview
 	/// </summary>
 	public class PreviewTests : IDisposable
 	{
-		string dir, oldDir;
+		Scratch scratch = new Scratch();
+		string dir;
 		EventSupervisor events;
 		ArrayList windows = new ArrayList();
 
 		public PreviewTests()
 		{
-			oldDir = Environment.CurrentDirectory;
-			dir = Path.Combine(Path.GetTempPath(), "preview" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			Environment.CurrentDirectory = dir;
-			Licensed(true);
+			dir = scratch.dir;
+			Scratch.Licensed(true);
 			events = new EventSupervisor();
 		}
 
 		public void Dispose()
 		{
 			foreach (Form f in windows) if (!f.IsDisposed) f.Close();
-			Licensed(false);
-			Environment.CurrentDirectory = oldDir;
-			try { Directory.Delete(dir, true); } catch { }
-		}
-
-		static void Licensed(bool on)
-		{
-			typeof(Licence).GetField("validLicence", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Licencing.licence, on);
+			Scratch.Licensed(false);
+			scratch.Dispose();
 		}
 
 		/// <summary>Adds a small image of one colour (or four, one a quarter) to the library.</summary>
@@ -72,12 +64,7 @@ namespace tests.preview
 			for (int i = 0; i < 10; i++) { Application.DoEvents(); Thread.Sleep(20); }
 		}
 
-		static bool WaitFor(Func<bool> done)
-		{
-			DateTime end = DateTime.Now.AddSeconds(5);
-			while (!done() && DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(20); }
-			return done();
-		}
+		static bool WaitFor(Func<bool> done) { return Scratch.WaitFor(done, 5000); }
 
 		ImagePreview Open(bool slideshow, string ssf)
 		{

@@ -11,9 +11,9 @@ namespace tests.tray
 {
 	/// <summary>A scratch data directory and the tray built as Main builds it, with the browser
 	/// stand-in on PATH; the menu items are clicked through their own PerformClick.</summary>
-	public class Tray : IDisposable
+	public class Tray : Scratch
 	{
-		public string dir, oldDir, browserLog;
+		public string browserLog;
 		public int port;
 		public trayholder t;
 		public FormDriver driver;
@@ -21,18 +21,13 @@ namespace tests.tray
 
 		public Tray()
 		{
-			oldDir = Environment.CurrentDirectory;
-			dir = Path.Combine(Path.GetTempPath(), "tray" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			Environment.CurrentDirectory = dir;
 			global::ftps.ftpuser.serverroot = null;
 			string stubs = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(Tray).Assembly.Location), "../../stubs/browser"));
 			string path = Environment.GetEnvironmentVariable("PATH");
 			if (!path.StartsWith(stubs)) Environment.SetEnvironmentVariable("PATH", stubs + ":" + path);
 			browserLog = Path.Combine(dir, "browser.log");
 			Environment.SetEnvironmentVariable("ALMELIX_BROWSER_LOG", browserLog);
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start(); port = ((IPEndPoint)probe.LocalEndpoint).Port; probe.Stop();
+			port = FreePort();
 		}
 
 		public trayholder Open(params string[] args)
@@ -73,16 +68,7 @@ namespace tests.tray
 		}
 
 		/// <summary>Runs the UI until cond holds (at most 5 s).</summary>
-		public static bool Pump(Func<bool> cond)
-		{
-			for (int i = 0; i < 500; i++)
-			{
-				Application.DoEvents();
-				if (cond()) return true;
-				Thread.Sleep(10);
-			}
-			return cond();
-		}
+		public static bool Pump(Func<bool> cond) { return WaitFor(cond, 5000); }
 
 		/// <summary>Clicks the button of a message box (or any form) whose text is text.</summary>
 		public static bool Answer(Control f, string text)
@@ -100,16 +86,7 @@ namespace tests.tray
 			o.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, new object[] { null, EventArgs.Empty });
 		}
 
-		/// <summary>Puts the licence into the licensed (Professional) state or back, from test
-		/// code only: the program itself has no way to do this.</summary>
-		public static void License(bool pro)
-		{
-			object lic = typeof(global::engine.LicencingInfo).Assembly.GetType("engine.Licencing").GetProperty("licence", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null, null);
-			lic.GetType().GetField("validLicence", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(lic, pro);
-			lic.GetType().GetField("serialnumber", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(lic, pro ? 5L : -1L);
-		}
-
-		public void Dispose()
+		public override void Dispose()
 		{
 			if (driver != null) driver.Dispose();
 			Form[] open = new Form[Application.OpenForms.Count];
@@ -123,10 +100,9 @@ namespace tests.tray
 				Icon.Visible = false;
 				t.Dispose();
 			}
-			License(false);
-			Environment.CurrentDirectory = oldDir;
+			Licensed(false);
 			global::ftps.ftpuser.serverroot = null;
-			try { Directory.Delete(dir, true); } catch { }
+			base.Dispose();
 		}
 	}
 }

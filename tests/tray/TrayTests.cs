@@ -316,7 +316,7 @@ namespace tests.tray
 		{
 			using (Tray s = new Tray())
 			{
-				Tray.License(true);
+				Scratch.Licensed(true);
 				// a demo-stage address and the token that asks to move it onto the licence's address
 				File.WriteAllText("default.vir", "Address=169.254.0.9\r\nSubnet=255.255.0.0\r\nAdapter=wlan0\r\n");
 				File.Create("NewAddress.tkn").Close();
@@ -366,7 +366,7 @@ namespace tests.tray
 		{
 			using (Tray s = new Tray())
 			{
-				Tray.License(true);
+				Scratch.Licensed(true);
 				File.WriteAllText("show.ssf", "FrameTime=5\r\n");
 				s.Drive(delegate(Form f) { if (f.GetType().Name == "SlideShowSetup") f.Close(); });
 				s.Open("/autostart=0", "/virtuals=0", "/port=" + s.port, "show.ssf");
@@ -380,7 +380,7 @@ namespace tests.tray
 		{
 			using (Tray s = new Tray())
 			{
-				Tray.License(true);
+				Scratch.Licensed(true);
 				s.Open("/autostart=0", "/port=" + s.port);
 				s.Drive(delegate(Form f)
 				{
@@ -426,7 +426,7 @@ namespace tests.tray
 					if (tray == null || clicked) return;
 					clicked = true;
 					s.t = (trayholder)tray;
-					Tray.License(true);
+					Scratch.Licensed(true);
 					Assert.True(Tray.Pump(delegate { return s.Server.getstatus() == 1; }));
 					s.Click("menu_exit");
 				};

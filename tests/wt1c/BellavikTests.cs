@@ -14,13 +14,6 @@ namespace tests.wt1c
 {
 	public class BellavikTests
 	{
-		static int FreePort()
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start(); int port = ((IPEndPoint)probe.LocalEndpoint).Port; probe.Stop();
-			return port;
-		}
-
 		/// <summary>Runs bellavik_transmit.begin, typing the address into the dialog and clicking Send; returns the message shown.</summary>
 		static string Transmit(bellavik unit, string address)
 		{
@@ -50,16 +43,10 @@ namespace tests.wt1c
 		{
 			using (Scratch s = new Scratch())
 			{
-				int port = FreePort();
+				int port = Scratch.FreePort();
 				string record = Path.Combine(s.dir, "device.log");
-				string stub = Path.Combine(Path.GetDirectoryName(typeof(BellavikTests).Assembly.Location), "../../stubs/bellavik/bellavik.py");
-				Process device = Process.Start(new ProcessStartInfo("python3", "\"" + stub + "\" " + port + " \"" + record + "\"") { UseShellExecute = false });
-				try
+				using (new StandIn("bellavik/bellavik.py", port, record))
 				{
-					for (int i = 0; i < 100; i++)
-					{
-						try { new TcpClient("127.0.0.1", port).Close(); break; } catch (SocketException) { Thread.Sleep(50); }
-					}
 					wt1file wf = new wt1file();
 					wf.FtpServerName = "192.168.200.1"; wf.FtpServerPath = "/cam one"; wf.FtpUserName = "bob"; wf.FtpPassword = "p&w=1";
 					wf.IsDhcpOn = false; wf.LocalIpAddress = "192.168.200.20"; wf.SubnetMask = "255.255.255.0";
@@ -82,11 +69,6 @@ namespace tests.wt1c
 					Assert.Contains("\"txtWirelessGateway\": \"192.168.200.254\"", lines[1]);
 					Assert.Contains("\"lstWirelessNetworks\": \"CAMNET\"", lines[1]);
 				}
-				finally
-				{
-					device.Kill();
-					device.WaitForExit();
-				}
 			}
 		}
 
@@ -94,7 +76,7 @@ namespace tests.wt1c
 		public void TransmitToAbsentDeviceSaysCouldNotConnect()
 		{
 			bellavik unit = new bellavik(new wt1file());
-			string shown = Transmit(unit, "127.0.0.1:" + FreePort());
+			string shown = Transmit(unit, "127.0.0.1:" + Scratch.FreePort());
 			Assert.True(unit.error);
 			Assert.Equal("Could not connect to device.", shown);
 		}
