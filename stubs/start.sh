@@ -6,7 +6,7 @@
 # (Xvfb and trayer, unless DISPLAY is set already), with the browser stand-in on PATH
 # (URLs land in DATADIR/browser.log), the server stand-in on 127.0.0.1:8642 of the namespace
 # (requests kept in DATADIR/server-requests), MONO_IOMAP=all and a Mono registry of its own
-# inside the data directory. The native stand-in (bin/libwinapi.so) comes with the build.
+# inside the data directory, and the forms' font from stubs/fonts.conf. The native stand-in (bin/libwinapi.so) comes with the build.
 # Usage: stubs/start.sh DATADIR [/port=N] [/autostart=0] [/virtuals=0] [show.ssf]
 # The display in use is written to DATADIR/display (e.g. ":90"), so that a screenshot or a
 # click can be made from outside: DISPLAY=$(cat DATADIR/display) import -window root shot.png
@@ -40,6 +40,7 @@ fi
 # inside the namespace
 export PATH="$root/stubs/browser:$PATH"
 export MONO_IOMAP=all MONO_REGISTRY_PATH="$data/.mono-registry"
+export FONTCONFIG_FILE="$root/stubs/fonts.conf"
 mkdir -p "$MONO_REGISTRY_PATH"
 mkdir -p "$data/server-requests"
 python3 "$root/stubs/server/server.py" 8642 "$data/server-requests" >/dev/null 2>&1 &

@@ -24,7 +24,7 @@ namespace engine
 
         internal void updateTable(DDHCP_Packet packet)
         {
-            if (packet.serial != serialNumber)
+            if (packet.serial != serialNumber || packet.serial == ulong.MaxValue)
             {
                 for (int i = 0; i < packet.Count; i++)
                 {

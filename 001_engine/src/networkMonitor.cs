@@ -112,7 +112,7 @@ namespace engine
 
 						string remote = "";
 
-						if(cb.network.RemoteEndPoint.GetType() == typeof(IPEndPoint))
+						if(cb.network.RemoteEndPoint is IPEndPoint)
 						{
 							remote = " (" + ((IPEndPoint)(cb.network.RemoteEndPoint)).Address.ToString() + ")";
 						}
@@ -142,6 +142,8 @@ namespace engine
 						{
 							timerLock.ReleaseMutex();
 						}
+						// Mono leaves a message box's WinForms context on this pool thread, where later web requests would wait for ever
+						System.Threading.SynchronizationContext.SetSynchronizationContext(null);
 
 					}
 				}

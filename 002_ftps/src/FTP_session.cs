@@ -641,7 +641,7 @@ namespace ftps
 				if (client.Receive(oneByteReceived,1,SocketFlags.None)==0) // remote client has closed connection
 				{
 					this.kill();
-					return "";
+					throw new FTP_Session_Abort_Exception();
 				}// client connected
 				
 				raw[ix] = oneByteReceived[0]; //accumulate char by char

@@ -1362,20 +1362,23 @@ namespace controlcentre
 			storageLocation.SelectedPath = currentPath;
 			try
 			{
-				StreamReader sr = new StreamReader("setup.cfg");
-				string l;
-				while ((l = sr.ReadLine()) != null)
+				if (File.Exists("setup.cfg"))
 				{
-					if (l.ToLower().StartsWith("root=") && l.Length > 5)
+					StreamReader sr = new StreamReader("setup.cfg");
+					string l;
+					while ((l = sr.ReadLine()) != null)
 					{
-						storageLocation.SelectedPath = l.Substring(5);
+						if (l.ToLower().StartsWith("root=") && l.Length > 5)
+						{
+							storageLocation.SelectedPath = l.Substring(5);
+						}
+						else if (!l.ToLower().StartsWith("root="))
+						{
+							lines.Add(l);
+						}
 					}
-					else if (!l.ToLower().StartsWith("root="))
-					{
-						lines.Add(l);
-					}
+					sr.Close();
 				}
-				sr.Close();
 
 				DialogResult res = storageLocation.ShowDialog();
 				Directory.SetCurrentDirectory(currentPath);

@@ -15,7 +15,8 @@ class setup
 	{
 		string dir = Path.GetFullPath(args.Length > 0 ? args[0] : ".");
 		install_itpsetup.initialsetup step = new install_itpsetup.initialsetup();
-		step.Context = new InstallContext(null, new string[] { "assemblypath=" + Path.Combine(dir, "almelix.exe") });
+		step.Context = new InstallContext();
+		step.Context.Parameters["assemblypath"] = Path.Combine(dir, "almelix.exe");	// Mono lower-cases values given as arguments
 		step.Install(new Hashtable());
 	}
 }

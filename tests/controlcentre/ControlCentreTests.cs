@@ -369,29 +369,33 @@ namespace tests.controlcentre
 		{
 			using (FtpScratch s = new FtpScratch())
 			{
-				File.WriteAllText("setup.cfg", "equivthresh=5\r\nroot=\r\nlog=1\r\n");
 				string pics = Path.Combine(s.dir, "pics");
 				Directory.CreateDirectory(pics);
-				control_centre cc = Open(null, null);
-				try
+				// first with no setup.cfg at all (the installer's root question skipped)
+				foreach (string old in new string[] { null, "equivthresh=5\r\nroot=\r\nlog=1\r\n" })
 				{
-					using (Dialogs d = new Dialogs(delegate(Form f)
+					if (old != null) File.WriteAllText("setup.cfg", old);
+					control_centre cc = Open(null, null);
+					try
 					{
-						if (f.Text != "Browse For Folder") return false;
-						((FolderBrowserDialog)C(cc, "storageLocation")).SelectedPath = pics;
-						return Dialogs.Click(f, "OK");
-					}))
-					{
-						Dialogs.Call(cc, "exploreLink_LinkClicked");
-						Assert.True(d.Saw("Root Folder Changed"));
+						using (Dialogs d = new Dialogs(delegate(Form f)
+						{
+							if (f.Text != "Browse For Folder") return false;
+							((FolderBrowserDialog)C(cc, "storageLocation")).SelectedPath = pics;
+							return Dialogs.Click(f, "OK");
+						}))
+						{
+							Dialogs.Call(cc, "exploreLink_LinkClicked");
+							Assert.True(d.Saw("Root Folder Changed"));
+						}
 					}
+					finally
+					{
+						cc.Close();
+					}
+					Assert.Equal(s.dir, Environment.CurrentDirectory);
+					Assert.Equal(old == null ? new string[] { "root=" + pics } : new string[] { "root=" + pics, "equivthresh=5", "log=1" }, File.ReadAllLines("setup.cfg"));
 				}
-				finally
-				{
-					cc.Close();
-				}
-				Assert.Equal(s.dir, Environment.CurrentDirectory);
-				Assert.Equal(new string[] { "root=" + pics, "equivthresh=5", "log=1" }, File.ReadAllLines("setup.cfg"));
 			}
 		}
 

@@ -18,6 +18,16 @@ namespace tests.engine
 
 		static void WaitFor(Func<bool> cond) { Scratch.WaitFor(cond, 6000); }
 
+		/// <summary>The monitors stop taking part in the DHCP servers' address checks.</summary>
+		static void Leave(params NetworkMonitor[] monitors)
+		{
+			FieldInfo check = typeof(dhcps.dhcps).GetField("proposedAssignment", BindingFlags.NonPublic | BindingFlags.Static);
+			Delegate d = (Delegate)check.GetValue(null);
+			foreach (Delegate part in d == null ? new Delegate[0] : d.GetInvocationList())
+				if (Array.IndexOf(monitors, part.Target) >= 0) d = Delegate.Remove(d, part);
+			check.SetValue(null, d);
+		}
+
 		[Fact]
 		public void TwoMonitorsShareTheirAddressTablesAndTheLowerSerialIsMaster()
 		{
@@ -30,11 +40,10 @@ namespace tests.engine
 					Assert.True(low.registerAddress(IPAddress.Parse("172.31.250.5"), new byte[] { 0, 1, 2, 3, 4, 5 }));
 					Assert.True(high.registerAddress(IPAddress.Parse("172.31.250.9"), new byte[] { 0, 1, 2, 3, 4, 9 }));
 
-					WaitFor(delegate { return low.getDDHCPTable().Count == 2 && high.getDDHCPTable().Count == 2; });
-					Hashtable table = high.getDDHCPTable();
-					Assert.Equal(2, table.Count);
-					Assert.Equal(new byte[] { 0, 1, 2, 3, 4, 5 }, (byte[])table[IPAddress.Parse("172.31.250.5")]);
-					Assert.Equal(2, low.getDDHCPTable().Count);
+					// (monitors of the other tests live on in this process and may add their own entries)
+					WaitFor(delegate { return low.getDDHCPTable().ContainsKey(IPAddress.Parse("172.31.250.9")) && high.getDDHCPTable().ContainsKey(IPAddress.Parse("172.31.250.5")); });
+					Assert.Equal(new byte[] { 0, 1, 2, 3, 4, 5 }, (byte[])high.getDDHCPTable()[IPAddress.Parse("172.31.250.5")]);
+					Assert.Equal(new byte[] { 0, 1, 2, 3, 4, 9 }, (byte[])low.getDDHCPTable()[IPAddress.Parse("172.31.250.9")]);
 					// an address the other monitor handed out is refused for another adapter
 					Assert.False(low.registerAddress(IPAddress.Parse("172.31.250.9"), new byte[] { 9, 9, 9, 9, 9, 9 }));
 
@@ -45,12 +54,61 @@ namespace tests.engine
 				}
 				finally
 				{
-					// the monitors stop taking part in the DHCP servers' address checks
-					FieldInfo check = typeof(dhcps.dhcps).GetField("proposedAssignment", BindingFlags.NonPublic | BindingFlags.Static);
-					Delegate d = (Delegate)check.GetValue(null);
-					foreach (Delegate part in d == null ? new Delegate[0] : d.GetInvocationList())
-						if (part.Target == low || part.Target == high) d = Delegate.Remove(d, part);
-					check.SetValue(null, d);
+					Leave(low, high);
+				}
+			}
+		}
+
+		[Fact]
+		public void UnlicensedCopiesShareTheirAddresses()
+		{
+			NetworkMonitor first = new NetworkMonitor(ulong.MaxValue);
+			NetworkMonitor second = new NetworkMonitor(ulong.MaxValue);
+			try
+			{
+				Assert.True(first.registerAddress(IPAddress.Parse("172.31.251.1"), new byte[] { 0, 1, 2, 3, 5, 1 }));
+				WaitFor(delegate { return second.getDDHCPTable().ContainsKey(IPAddress.Parse("172.31.251.1")); });
+				Assert.Equal(new byte[] { 0, 1, 2, 3, 5, 1 }, (byte[])second.getDDHCPTable()[IPAddress.Parse("172.31.251.1")]);
+				Assert.False(second.registerAddress(IPAddress.Parse("172.31.251.1"), new byte[] { 9, 9, 9, 9, 9, 9 }));
+			}
+			finally
+			{
+				Leave(first, second);
+			}
+		}
+
+		[Fact]
+		public void ADuplicateLicenceIsReportedAndBothCopiesGoOn()
+		{
+			// both copies share this process's licence: whichever message comes first is answered
+			using (SupportDialogs dialogs = new SupportDialogs())
+			{
+				Scratch.Licensed(true);
+				NetworkMonitor earlier = new NetworkMonitor(7);
+				Thread.Sleep(20);
+				NetworkMonitor later = new NetworkMonitor(7), other = null;
+				try
+				{
+					earlier.registerAddress(IPAddress.Parse("172.31.252.1"), new byte[] { 0, 1, 2, 3, 7, 1 });
+					WaitFor(delegate { return dialogs.Find("Professional Features Disabled!") != null; });
+					Assert.NotNull(dialogs.Find("Professional Features Disabled!"));
+					Assert.Equal(LicencingInfo.ALMELIXVersion.Basic, LicencingInfo.Edition);
+					// the later copy still receives: another copy's address reaches its table
+					other = new NetworkMonitor(8);
+					other.registerAddress(IPAddress.Parse("172.31.252.8"), new byte[] { 0, 1, 2, 3, 8, 8 });
+					WaitFor(delegate { return later.getDDHCPTable().ContainsKey(IPAddress.Parse("172.31.252.8")); });
+					Assert.True(later.getDDHCPTable().ContainsKey(IPAddress.Parse("172.31.252.8")));
+				}
+				finally
+				{
+					Scratch.Licensed(false);
+					Leave(earlier, later, other);
+					// a second message on its way (the other copy's) is answered too
+					WaitFor(delegate
+					{
+						foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms) if (f.Visible) return false;
+						return true;
+					});
 				}
 			}
 		}

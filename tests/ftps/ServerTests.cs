@@ -118,6 +118,26 @@ namespace tests.ftps
 		}
 
 		[Fact]
+		public void AClientClosingWithoutQuitEndsItsSessionWithoutAnError()
+		{
+			using (FtpScratch s = new FtpScratch())
+			{
+				new ftpuser("cam", "pw", "cam", "", true, false, false, false, false);
+				s.Start();
+				ArrayList errors = new ArrayList();
+				s.server.ErrorEncounteredEvent += delegate(string context, string message) { lock (errors) errors.Add(message); };
+				FtpClient c = new FtpClient(s.port);
+				Assert.StartsWith("230", c.Login("cam", "pw"));
+				WaitFor(delegate { return s.server.getinfo().clientlist.Length == 1; });
+				c.Dispose();		// switched off: no QUIT
+				WaitFor(delegate { return s.server.getinfo().clientlist.Length == 0; });
+				Assert.Equal(0, s.server.getinfo().clientlist.Length);
+				Thread.Sleep(200);
+				Assert.Empty(errors);
+			}
+		}
+
+		[Fact]
 		public void KillEndsListenerAndKillclientEndsSessions()
 		{
 			using (FtpScratch s = new FtpScratch())

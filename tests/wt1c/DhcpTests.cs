@@ -6,12 +6,12 @@ using DhcpServer = dhcps.dhcps;
 
 namespace tests.wt1c
 {
-	/// <summary>A dhcps on 127.0.0.1 and a test client speaking from UDP 68 (inside the test run's own network namespace).</summary>
+	/// <summary>A dhcps on wlan0's address and a test client broadcasting from UDP 68, as a camera does (inside the test run's own network namespace).</summary>
 	public class DhcpTests : IDisposable
 	{
 		DhcpServer server;
 		UdpClient client;
-		static readonly IPAddress host = IPAddress.Parse("127.0.0.1");
+		static readonly IPAddress host = IPAddress.Parse("192.168.200.1");
 		// address checks that other parts (engine's network monitor) subscribed: set aside for these tests
 		static readonly System.Reflection.FieldInfo checks = typeof(DhcpServer).GetField("proposedAssignment", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 		object savedChecks;
@@ -22,6 +22,7 @@ namespace tests.wt1c
 			checks.SetValue(null, null);
 			client = new UdpClient(new IPEndPoint(IPAddress.Any, 68));
 			client.Client.ReceiveTimeout = 1000;
+			client.EnableBroadcast = true;
 			server = new DhcpServer(host, IPAddress.Parse("255.255.255.0"));
 		}
 
@@ -47,7 +48,7 @@ namespace tests.wt1c
 			if (requested != null) { f[p++] = 50; f[p++] = 4; requested.GetAddressBytes().CopyTo(f, p); p += 4; }
 			if (serverId != null) { f[p++] = 54; f[p++] = 4; serverId.GetAddressBytes().CopyTo(f, p); p += 4; }
 			f[p] = 255;
-			client.Send(f, f.Length, new IPEndPoint(host, 67));
+			client.Send(f, f.Length, new IPEndPoint(IPAddress.Broadcast, 67));
 		}
 
 		/// <summary>Next reply for xid: its message type (option 53) and yiaddr; type 0 when none came.</summary>
@@ -84,11 +85,11 @@ namespace tests.wt1c
 		[Fact]
 		public void ClientsGetOfferThenAckForConsecutiveFreeAddresses()
 		{
-			Assert.Equal("127.0.0.3", Lease(1, Mac(1)).ToString());
-			Assert.Equal("127.0.0.4", Lease(2, Mac(2)).ToString());
+			Assert.Equal("192.168.200.3", Lease(1, Mac(1)).ToString());
+			Assert.Equal("192.168.200.4", Lease(2, Mac(2)).ToString());
 			Assert.True(server.isLease(Mac(1)) && server.isLease(Mac(2)));
 			IPAddress none;
-			Send(3, 3, Mac(1), null, IPAddress.Parse("127.0.0.4"), host);
+			Send(3, 3, Mac(1), null, IPAddress.Parse("192.168.200.4"), host);
 			Assert.Equal(6, Receive(3, out none));		// NAK for someone else's address
 		}
 
@@ -98,18 +99,20 @@ namespace tests.wt1c
 			IPAddress offered, none;
 			Send(1, 10, Mac(11), null, null, null);
 			Assert.Equal(2, Receive(10, out offered));
-			Send(3, 10, Mac(11), null, offered, IPAddress.Parse("127.0.0.9"));
+			Send(3, 10, Mac(11), null, offered, IPAddress.Parse("192.168.200.9"));
 			Assert.Equal(0, Receive(10, out none));
 			Assert.False(server.isLease(Mac(11)));
 
 			IPAddress again = Lease(11, Mac(12));
 			Assert.Equal(offered, again);
 			Send(4, 12, Mac(12), null, again, host);					// DECLINE: address in use
+			// frames without an answer are handled beside the next ones: wait for their effect
+			Assert.True(Scratch.WaitFor(delegate { return !server.isLease(Mac(12)); }, 2000));
 			IPAddress next = Lease(13, Mac(13));
-			Assert.Equal("127.0.0.4", next.ToString());
-			Assert.False(server.isLease(Mac(12)));
+			Assert.Equal("192.168.200.4", next.ToString());
 
 			Send(7, 14, Mac(13), next, null, host);					// RELEASE
+			Assert.True(Scratch.WaitFor(delegate { return !server.isLease(Mac(13)); }, 2000));
 			Assert.Equal(next, Lease(15, Mac(14)));
 		}
 	}

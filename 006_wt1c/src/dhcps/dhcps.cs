@@ -15,6 +15,7 @@ namespace dhcps
 		private byte[]						station;
 		private Socket						incomming;
 		private Socket						outgoing;
+		private Socket						broadcasts;
 		public static TimeSpan				serverDelay;
 		private Mutex						socketLock=new Mutex();
 		private Mutex						socketInLock=new Mutex();
@@ -74,13 +75,19 @@ namespace dhcps
 			
 			outgoing.SetSocketOption(SocketOptionLevel.Socket,SocketOptionName.Broadcast,1);
 			incomming.Bind(listenAddress);
+			// a socket bound to the managed address gets no broadcasts here: cameras broadcast their requests
+			broadcasts=new Socket(AddressFamily.InterNetwork,SocketType.Dgram,ProtocolType.Udp);
+			broadcasts.SetSocketOption(SocketOptionLevel.Socket,SocketOptionName.ReuseAddress,1);
+			broadcasts.Bind(new IPEndPoint(IPAddress.Broadcast,67));
 
 			addresses.Add(hostAddress,new Lease(hostAddress,subnetMask,new byte[6]));
 			ExternalCheck(hostAddress,new byte[6]);
 			calculateNetworkNumber(startAddress,false);
 			byte[]  newFrame=new byte[1500];
 
-			incomming.BeginReceiveFrom(newFrame,0,1500,SocketFlags.None,ref remoteEP,handleFrame,newFrame);
+			incomming.BeginReceiveFrom(newFrame,0,1500,SocketFlags.None,ref remoteEP,handleFrame,new object[]{incomming,newFrame});
+			newFrame=new byte[1500];
+			broadcasts.BeginReceiveFrom(newFrame,0,1500,SocketFlags.None,ref remoteEP,handleFrame,new object[]{broadcasts,newFrame});
 		}
 		public	void Shutdown()
 		{
@@ -92,6 +99,7 @@ namespace dhcps
 					try { this.incomming.Shutdown(SocketShutdown.Both); } catch {} // an unconnected UDP socket may refuse shutdown
 					this.incomming.Close();
 					this.incomming=null;
+					this.broadcasts.Close();
 				}
 
 			}
@@ -118,16 +126,19 @@ namespace dhcps
 			IPEndPoint	clientEP=new IPEndPoint(IPAddress.Any,68);
 			EndPoint	remoteEP=(EndPoint)clientEP;
 
+			object[] state=(object[])iar.AsyncState;
+			Socket from=(Socket)state[0];
+
 			this.socketInLock.WaitOne();
 			if (incomming==null) return;
-			int recv=incomming.EndReceiveFrom(iar,ref remoteEP);
+			int recv=from.EndReceiveFrom(iar,ref remoteEP);
 
 			byte[]  newFrame=new byte[1500];
 
-			incomming.BeginReceiveFrom(newFrame,0,1500,SocketFlags.None,ref remoteEP,handleFrame,newFrame);
+			from.BeginReceiveFrom(newFrame,0,1500,SocketFlags.None,ref remoteEP,handleFrame,new object[]{from,newFrame});
 			
 			this.socketInLock.ReleaseMutex();
-			byte[] frame=(byte[])iar.AsyncState;
+			byte[] frame=(byte[])state[1];
 
 			DHCPFrame dFrame=new DHCPFrame(frame,recv);
 
