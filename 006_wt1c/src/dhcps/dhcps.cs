@@ -130,7 +130,7 @@ namespace dhcps
 			Socket from=(Socket)state[0];
 
 			this.socketInLock.WaitOne();
-			if (incomming==null) return;
+			if (incomming==null) { this.socketInLock.ReleaseMutex(); return; }	// shut down: the other socket's callback comes here too
 			int recv=from.EndReceiveFrom(iar,ref remoteEP);
 
 			byte[]  newFrame=new byte[1500];
