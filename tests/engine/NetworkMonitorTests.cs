@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Diagnostics;
 using System.Net;
 using System.Reflection;
 using System.Threading;
