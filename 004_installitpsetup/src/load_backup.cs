@@ -73,7 +73,7 @@ namespace install_itpsetup
 			string[] items = Directory.GetFiles(source, "*.*");
 			foreach(string file in items)
 			{
-				File.Copy(file, dest + @"\"+ Path.GetFileName(file));
+				File.Copy(file, dest + @"\"+ Path.GetFileName(file), true);
 			}
 
 			//Get a list of every child directory

@@ -208,12 +208,17 @@ namespace install_itpsetup
 			//Keep the current directory so the dialog cannot change it.
 			string SystemRoot = Environment.CurrentDirectory;
 
-			//Gather input
+			//Gather input; the text box is filled in on the form's own thread
 			if(folderBrowse.ShowDialog() == DialogResult.OK)
 			{
-				manual.Text = folderBrowse.SelectedPath;
+				manual.BeginInvoke(new MethodInvoker(browse_Selected));
 			}
 			Environment.CurrentDirectory = SystemRoot;
+		}
+
+		private void browse_Selected()
+		{
+			manual.Text = folderBrowse.SelectedPath;
 		}
 		
 		private void cancelButton_Click(object sender, System.EventArgs e)

@@ -127,7 +127,8 @@ namespace tests.install
 			string loc = Path.Combine(Path.GetPathRoot(Path.GetTempPath()), "itpbackup.loc");
 			File.WriteAllText(loc, backup + "\n");
 			string target = Path.Combine(dir, "new") + Path.DirectorySeparatorChar;
-			Directory.CreateDirectory(target);
+			Directory.CreateDirectory(target + "images/day1");
+			File.WriteAllText(target + "images/day1/a.jpg", "old");
 			try
 			{
 				Assert.True(load_backup.load(target));
@@ -141,6 +142,32 @@ namespace tests.install
 			Assert.Equal("jpg", File.ReadAllText(target + "images/day1/a.jpg"));
 			Assert.False(Directory.Exists(target + "almelix_install"));
 			Assert.False(load_backup.load(target));
+		}
+
+		[Fact]
+		public void BrowseFillsTheFolderInOnTheFormsThread()
+		{
+			selectRoot form = new selectRoot(dir + Path.DirectorySeparatorChar);
+			TextBox manual = (TextBox)FormDriver.Get(form, "manual");
+			((FolderBrowserDialog)FormDriver.Get(form, "folderBrowse")).SelectedPath = dir;
+			Thread filledOn = null;
+			manual.TextChanged += delegate { filledOn = Thread.CurrentThread; };
+			using (FormDriver d = new FormDriver(delegate(Form f)
+			{
+				if (f is selectRoot)
+				{
+					((ComboBox)FormDriver.Get(f, "predefinedLocations")).SelectedIndex = 3;
+					FormDriver.Click(f, "browse");
+				}
+				else if (filledOn == null) f.BeginInvoke(new MethodInvoker(delegate { f.DialogResult = DialogResult.OK; }));
+			}))
+			{
+				form.Show();
+				for (int i = 0; i < 200 && filledOn == null; i++) { Application.DoEvents(); Thread.Sleep(20); }
+				form.Dispose();
+				Assert.Equal(dir, manual.Text);
+				Assert.Same(Thread.CurrentThread, filledOn);
+			}
 		}
 	}
 }
