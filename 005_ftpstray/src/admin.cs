@@ -674,12 +674,12 @@ namespace ftps_tray
 		{
 			if (MessageBox.Show("Do you really wish to drop all current users?","Drop All Users",MessageBoxButtons.YesNo) ==  DialogResult.Yes)
 			{
-				// The tree is emptied at once, and the client count label stays as it is until the
-				// next update.
+				// The tree and the client count are emptied at once.
 				server.killclient();
 				onlinelist.BeginUpdate();
                 onlinelist.Nodes.Clear();
 				onlinelist.EndUpdate();
+				clientcount.Text = "0";
 			}
 		}
 

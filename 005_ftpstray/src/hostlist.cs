@@ -198,6 +198,7 @@ namespace ftps_tray
 				assignedhosts.Columns.Add("IP Address", 140, HorizontalAlignment.Left);
 				String temp;
 				while((temp = fs.ReadLine()) != null){
+					if(temp.IndexOf("=") == -1) continue;
 					String name = temp.Substring(0, temp.IndexOf("="));
 					String address = temp.Substring(temp.IndexOf("=") + 1);
 					ListViewItem newitem = new ListViewItem(name);
@@ -240,14 +241,14 @@ namespace ftps_tray
 
 		private void create_button_Click(object sender, System.EventArgs e)
 		{
-			assignedhosts.Items.Add(hostname.Text).SubItems.Add(connectedclient.Text);
+			assignedhosts.Items.Add(hostname.Text).SubItems.Add(connectedclient.Text.Split(' ')[0]);
 			savelist();
 		}
 
 		private void replacebutton_Click(object sender, System.EventArgs e)
 		{
 			assignedhosts.SelectedItems[0].Text = hostname.Text;
-			assignedhosts.SelectedItems[0].SubItems[1].Text = connectedclient.Text;
+			assignedhosts.SelectedItems[0].SubItems[1].Text = connectedclient.Text.Split(' ')[0];
 			savelist();
 		}
 

@@ -265,7 +265,7 @@ namespace ftps_tray
 			this.port.Enabled = false;
 			this.port.Location = new System.Drawing.Point(80, 40);
 			this.port.Maximum = new System.Decimal(new int[] {
-																 32767,
+																 65535,
 																 0,
 																 0,
 																 0});

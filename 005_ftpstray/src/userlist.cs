@@ -633,7 +633,19 @@ namespace ftps_tray
 
 			if (edituser != null && username.Text != edituser.username)
 			{
-				System.IO.File.Move(edituser.username+".usr", username.Text+".usr");
+				if(System.IO.File.Exists(username.Text+".usr") == false)
+				{
+					System.IO.File.Move(edituser.username+".usr", username.Text+".usr");
+				}
+				else if(MessageBox.Show("Replace existing user?", username.Text+" already exists", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
+				{
+					return;
+				}
+				else
+				{
+					// the new user's file is written below; the old name goes
+					System.IO.File.Delete(edituser.username+".usr");
+				}
 			}
 
 			if(edituser == null && System.IO.File.Exists(username.Text+".usr") && 
@@ -760,12 +772,14 @@ namespace ftps_tray
 		{
 			variablelist list = new variablelist("Home Directory", ref home);
 			list.ShowDialog(this);
+			list.Dispose();
 		}
 
 		private void prefixvar_Click(object sender, System.EventArgs e)
 		{
 			variablelist list = new variablelist("Prefix", ref prefix);
 			list.ShowDialog(this);
+			list.Dispose();
 		}
 
 		private void enableprefix_CheckedChanged(object sender, System.EventArgs e)

@@ -389,7 +389,7 @@ namespace ftps_tray
 		private void button_Click(object sender, System.EventArgs e)
 		{
 			// Write in the variable.
-			data.Text += ((System.Windows.Forms.Button)sender).Text + "/";
+			data.Text += ((System.Windows.Forms.Button)sender).Text;
 			this.shadow_textbox.Text = data.Text;
 		}
 

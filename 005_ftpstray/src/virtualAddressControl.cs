@@ -454,21 +454,29 @@ namespace ftps_tray {
 				currentAddress = null;
 				MessageBox.Show("Management of the selected adapter has successfully been disabled!","Management Disabled");
 			} else {
-				// IPAddress.Parse throws a FormatException on text that is not a valid address. If
-				// the box is unchecked and nothing is managed, only this validation and the subnet
-				// check run.
-				System.Net.IPAddress testAddr = System.Net.IPAddress.Parse(address.Text);
-				System.Net.IPAddress testMask = System.Net.IPAddress.Parse(subnet.Text);
+				// IPAddress.Parse throws a FormatException on text that is not a valid address,
+				// which is reported and nothing is applied. If the box is unchecked and nothing is
+				// managed, only this validation and the subnet check run.
+				System.Net.IPAddress testAddr, testMask;
+				try {
+					testAddr = System.Net.IPAddress.Parse(address.Text);
+					testMask = System.Net.IPAddress.Parse(subnet.Text);
+				} catch ( FormatException ) {
+					MessageBox.Show("Please enter a valid IP Address and subnet mask.","Invalid Address!");
+					return;
+				}
 				if ( iphelper.isSubnetUsed(testAddr,testMask,currentAdapter) ) {
 					MessageBox.Show("Another adapter is currently using an address on the same subnetwork, please select an address on another subnet.","Duplicate Network!");
 					return;
 				}
 				if ( manageAdapter.Checked && currentAddress != null ) {
-					// Names other than "default" follow the address text, which keeps them in line
-					// with the new-entry branch, where the name is the address. The entry is
-					// committed first and then saved.
-					if ( currentAddress.Name != "default" )
+					// Names other than "default" follow the address text, in the entry and in the
+					// map, which keeps them in line with the new-entry branch, where the name is the
+					// address. The entry is committed first and then saved.
+					if ( currentAddress.Name != "default" ) {
 						currentAddress.Name = address.Text;
+						managedAdapters.list[currentAdapter.Name] = currentAddress.Name;
+					}
 					currentAddress.Address = testAddr;
 					currentAddress.Subnet = testMask;
 					currentAddress.dhcp = dhcpEnable.Checked;
@@ -509,10 +517,12 @@ namespace ftps_tray {
 
 		private void virtualAddressControl_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			// The map is persisted on every close, and the single-dialog slot is then freed.
+			// The map is persisted on every close, and the single-dialog slot is then freed if
+			// this dialog holds it.
 			managedAdapters.save();
 			dialogLock.WaitOne();
-			openDialog = null;
+			if ( openDialog == this )
+				openDialog = null;
 			dialogLock.ReleaseMutex();
 		}
 

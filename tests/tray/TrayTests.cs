@@ -75,7 +75,8 @@ namespace tests.tray
 				bool actionsEnabled = true;
 				s.Drive(delegate(Form f)
 				{
-					if (f.GetType().Name == "MessageBoxForm") { Tray.Answer(f, "OK"); return; }
+					if (f.GetType().Name == "MessageBoxForm") { if (!Tray.Answer(f, "OK")) Tray.Answer(f, "Yes"); return; }
+					if (f is variablelist) { FormDriver.Click(f, "user_button"); f.Close(); return; }
 					if (!(f is userlist)) return;
 					TreeView tree = (TreeView)FormDriver.Get(f, "user");
 					actionsEnabled = ((Button)FormDriver.Get(f, "actionsButton")).Enabled;
@@ -89,6 +90,19 @@ namespace tests.tray
 					((TextBox)FormDriver.Get(f, "password")).Text = "pw2";
 					FormDriver.Click(f, "save_button");
 					Assert.Equal("pw2", new global::ftps.ftpuser("bob", "").realpassword);
+					Control home = (Control)FormDriver.Get(f, "home");
+					string before = home.Text;
+					FormDriver.Click(f, "homevar");
+					Assert.Equal(before + "%user%", home.Text);
+					// renaming a user onto another one replaces it once the user says Yes
+					((TextBox)FormDriver.Get(f, "username")).Text = "amy";
+					((TextBox)FormDriver.Get(f, "password")).Text = "pwa";
+					FormDriver.Click(f, "save_button");
+					foreach (TreeNode n in tree.Nodes[0].Nodes) if (n.Text == "amy") tree.SelectedNode = n;
+					((TextBox)FormDriver.Get(f, "username")).Text = "bob";
+					FormDriver.Click(f, "save_button");
+					Assert.False(File.Exists("amy.usr"));
+					Assert.Equal("pwa", new global::ftps.ftpuser("bob", "").realpassword);
 					tree.SelectedNode = tree.Nodes[0].Nodes[1];
 					FormDriver.Click(f, "removeuser");
 					f.Close();
@@ -159,6 +173,13 @@ namespace tests.tray
 					TreeView tree = (TreeView)FormDriver.Get(admin, "onlinelist");
 					Assert.True(Tray.Pump(delegate { return tree.Nodes.Count == 1 && tree.Nodes[0].Text.StartsWith("amy ["); }));
 					Assert.Equal("1", ((Label)FormDriver.Get(admin, "clientcount")).Text);
+					// a connected client picked as a host's address gives its address alone
+					s.Click("edithosts_menuitem");
+					Form hosts = Tray.Find("hostlist");
+					((TextBox)FormDriver.Get(hosts, "hostname")).Text = "cam1";
+					((ComboBox)FormDriver.Get(hosts, "connectedclient")).SelectedIndex = 0;
+					FormDriver.Click(hosts, "create_button");
+					Assert.Equal("cam1=127.0.0.1", File.ReadAllText("hosts.cfg").Trim());
 					s.Drive(delegate(Form f) { if (f.GetType().Name == "MessageBoxForm") Tray.Answer(f, "Yes"); });
 					tree.SelectedNode = tree.Nodes[0].Nodes[5];
 					Assert.Null(c.Reply());
@@ -382,6 +403,8 @@ namespace tests.tray
 			{
 				Scratch.Licensed(true);
 				s.Open("/autostart=0", "/port=" + s.port);
+				string moved = "192.168.177.1";
+				Form first = null;
 				s.Drive(delegate(Form f)
 				{
 					if (f.GetType().Name == "MessageBoxForm") { Tray.Answer(f, "OK"); return; }
@@ -390,14 +413,24 @@ namespace tests.tray
 						Assert.True(((LinkLabel)FormDriver.Get(f, "AdvancedLink")).Visible);
 						f.GetType().GetMethod("AdvancedLink_LinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(f, new object[] { null, null });
 					}
-					else if (f is virtualAddressControl)
+					else if (f is virtualAddressControl && first == null)
 					{
+						first = f;
 						global::wt1c.network_adapter[] adapters = (global::wt1c.network_adapter[])FormDriver.Get(f, "adapters");
 						for (int i = 0; i < adapters.Length; i++)
 							if (adapters[i].Name == "wlan1") ((ComboBox)FormDriver.Get(f, "adapterList")).SelectedIndex = i;
 						((CheckBox)FormDriver.Get(f, "manageAdapter")).Checked = true;
 						((CheckBox)FormDriver.Get(f, "dhcpEnable")).Checked = false;
 						FormDriver.Click(f, "applyButton");
+						// a bad address is refused; a new one is applied and kept
+						TextBox address = (TextBox)FormDriver.Get(f, "address");
+						address.Text = "";
+						FormDriver.Click(f, "applyButton");
+						address.Text = moved;
+						FormDriver.Click(f, "applyButton");
+						// further dialogs give way to this one
+						ArrayList list = (ArrayList)s.Get("virtualIPs");
+						for (int i = 0; i < 2; i++) new virtualAddressControl(ref list).Show();
 						FormDriver.Click(f, "doneButton");
 					}
 				});
@@ -407,7 +440,7 @@ namespace tests.tray
 				string[] virs = Directory.GetFiles(".", "*.vir");
 				Assert.Single(virs);
 				Assert.Contains("Adapter=wlan1", File.ReadAllText(virs[0]));
-				Assert.Contains("wlan1", File.ReadAllText("adapters.cfg"));
+				Assert.Contains(moved + "=wlan1", File.ReadAllText("adapters.cfg"));
 				Assert.Single((ArrayList)s.Get("virtualIPs"));
 			}
 		}
