@@ -1091,11 +1091,13 @@ namespace controlcentre
 			else if (EncryptionMode.SelectedIndex == 1)
 			{
 				file.WvLanIsWepOn = true;
+				file.WvLanIsWpaOn = false;
 				file.setWepKey(this.encryptionKey.Text);
 			}
 			else if (EncryptionMode.SelectedIndex == 2)
 			{
 				file.WvLanIsWpaOn = true;
+				file.WvLanIsWepOn = false;
 				file.setWepKey(this.encryptionKey.Text);
 			}
 			file.save();
@@ -1338,11 +1340,13 @@ namespace controlcentre
 				else if (EncryptionMode.SelectedIndex == 1)
 				{
 					file.WvLanIsWepOn = true;
+					file.WvLanIsWpaOn = false;
 					file.setWepKey(this.encryptionKey.Text);
 				}
 				else if (EncryptionMode.SelectedIndex == 2)
 				{
 					file.WvLanIsWpaOn = true;
+					file.WvLanIsWepOn = false;
 					file.setWepKey(this.encryptionKey.Text);
 				}
 				file.save();

@@ -198,6 +198,7 @@ namespace tests.controlcentre
 				string card = Path.Combine(s.dir, "card");
 				Directory.CreateDirectory(card);
 				File.WriteAllText(Path.Combine(card, "OLD.WT1"), "old");
+				Profile("cc", "Old", "bob");	// the last configuration used WEP
 				control_centre cc = Open(null, null);
 				try
 				{
