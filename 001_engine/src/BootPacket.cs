@@ -76,18 +76,23 @@ namespace engine
 		internal void SendData()
 		{
 			byte[] packet = rawPacket;
+			Socket network = null;
 
 			try
 			{
-				Socket network = new Socket(AddressFamily.InterNetwork, SocketType.Dgram,ProtocolType.Udp);
+				network = new Socket(AddressFamily.InterNetwork, SocketType.Dgram,ProtocolType.Udp);
 
 				network.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
 
 				network.SendTo(packet, new System.Net.IPEndPoint(System.Net.IPAddress.Broadcast,2121));
-				network.Close();
 			}
 			catch
 			{}
+			finally
+			{
+				if(network != null)
+					network.Close();
+			}
 		}
 
 		internal bool GetData(byte[] packet)

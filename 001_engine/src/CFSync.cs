@@ -444,7 +444,7 @@ namespace engine
 			try
 			{	
 				File.SetCreationTime(destination, File.GetCreationTime(source));
-				File.SetLastWriteTime(destination, File.GetLastAccessTime(source));
+				File.SetLastWriteTime(destination, File.GetLastWriteTime(source));
 			}
 			catch
 			{
@@ -769,8 +769,10 @@ namespace engine
 				}
 				si.Close();
 			}
-			catch
+			catch(Exception e)
 			{
+				err = err + e.Message + "\n";
+				error = true;
 			}
 
 			if (aborted2) 

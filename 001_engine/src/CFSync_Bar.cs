@@ -215,6 +215,7 @@ namespace engine
 			syncLock.ReleaseMutex();
 			
 			this.Controls.Remove(source);
+			source.Dispose();
 			
 			syncPos = 0;
 			syncRow = 0;
@@ -330,7 +331,8 @@ namespace engine
 						login.ShowDialog();
 						if (login.username == null)
 							return;
-						source.loadUser(login.username, login.password);
+						if (!source.loadUser(login.username, login.password))
+							return;
 						
 						cfg.username = login.username;
 						cfg.password = login.password;

@@ -173,7 +173,7 @@ namespace engine
 						this.handler.ReleaseHandle() ;
 					this.Enabled = false ;
 				}
-				else
+				else if ( !value )
 					this.Enabled = false ;
 				this.EnabledLock.ReleaseMutex() ;
 			}

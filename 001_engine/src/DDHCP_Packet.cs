@@ -65,18 +65,23 @@ namespace engine
             HashAlgorithm crypt = HashAlgorithm.Create("MD5");
             crypt.ComputeHash(packet, 0, 25 + 10 * AddressList.Count).CopyTo(packet, 25 + 10 * AddressList.Count);
 
+            Socket network = null;
             try
             {
-                Socket network = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                network = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
                 network.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
 
 
                 network.SendTo(packet, new IPEndPoint(IPAddress.Broadcast, 2121));
-                network.Close();
             }
             catch
             { }
+            finally
+            {
+                if (network != null)
+                    network.Close();
+            }
         }
 
         public static bool isValid(byte[] packet, int packetLength)

@@ -47,10 +47,12 @@ namespace engine
             }
 
 
+            AddressTableLock.WaitOne();
             foreach (IPAddress addr in AddressTable.Keys)
             {
                 packet.addEntry(addr, (byte[])AddressTable[addr]);
             }
+            AddressTableLock.ReleaseMutex();
 
             packet.sendUpdate();
         }

@@ -68,9 +68,10 @@ namespace engine {
 
 		public void save(string filename) {
 			listLock.WaitOne();
+			FileStream file = null;
 			
 			try {
-				FileStream file = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.None);
+				file = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.None);
 
 				// sent images
 				file.Write(converter.getBytes(sentImageCount), 0, 4);
@@ -85,7 +86,10 @@ namespace engine {
 				}
 
 				file.Close();
-			} catch {}
+			} catch {
+				if (file != null)
+					try { file.Close(); } catch {}
+			}
 			
 			listLock.ReleaseMutex();
 		}

@@ -64,6 +64,7 @@ namespace engine
 		private ulong master_serialnumber = ulong.MaxValue;
 		private bool master_open = false;
 		private System.Threading.Mutex master_lock = new System.Threading.Mutex();
+		private System.Threading.Timer master_timer;
 
 		public bool registerAddress(IPAddress address, byte[] hwaddress)
 		{
@@ -199,7 +200,7 @@ namespace engine
 
 			master_lock.ReleaseMutex();
 
-			new System.Threading.Timer(new System.Threading.TimerCallback(determineMaster), this, 1000, System.Threading.Timeout.Infinite);
+			master_timer = new System.Threading.Timer(new System.Threading.TimerCallback(determineMaster), this, 1000, System.Threading.Timeout.Infinite);
 		}
 	}
 }

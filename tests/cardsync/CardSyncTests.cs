@@ -134,6 +134,77 @@ namespace tests.cardsync
 		}
 
 		[Fact]
+		public void AnAutoloadCardOfAnUnknownUserIsNotSynchronizedAfterAWrongLogin()
+		{
+			using (CardScratch s = new CardScratch())
+			{
+				s.Card('X', "eve", new int[0], new int[] { 2 }, pictures, "autoload=1\n");
+				s.Insert('X');
+				SynchronizeCard sync = s.Service();
+				s.Pro = true;
+				using (FormDriver d = new FormDriver(delegate(Form f)
+				{
+					if (f is CFSync_Login)
+					{
+						((TextBox)FormDriver.Get(f, "userBox")).Text = "bob";
+						((TextBox)FormDriver.Get(f, "passBox")).Text = "wrong";
+						FormDriver.Click(f, "okButton");
+					}
+				}))
+				{
+					sync.ScanStart();
+					Assert.Equal(new string[] { "CFSync_Login" }, Dialogs(d));
+				}
+				Assert.Empty(s.Running);
+				Assert.Null(new CFSync_File('X').username);
+			}
+		}
+
+		[Fact]
+		public void OtherFilesThatCannotBeLoggedOnTheCardEndInAnError()
+		{
+			using (CardScratch s = new CardScratch())
+			{
+				s.Card('Y', "bob", new int[0], new int[] { 3 }, new string[] { "DSC_0003.JPG", "DSC_0004.JPG" }, "autoload=1\nsendOtherJpeg=1\n");
+				s.Insert('Y');
+				SynchronizeCard sync = s.Service();
+				s.Pro = true;
+				// another program holds the card's log of copied files
+				using (FileStream log = new FileStream("cards/Y/almelix_queue.dat", FileMode.Create, FileAccess.ReadWrite, FileShare.None))
+				{
+					sync.ScanStart();
+					Scratch.WaitFor(delegate { return s.Got == 1; }, 10000);
+					s.Idle();
+				}
+				Assert.Equal(new string[] { "DSC_0003.JPG" }, Names("photos/cam"));
+				Assert.NotEqual("", FormDriver.Get(s.Running[0], "errorMessage"));
+			}
+		}
+
+		[Fact]
+		public void CardDetectionEnabledTwiceStaysOnAndThenTurnsOff()
+		{
+			using (CardScratch s = new CardScratch())
+			using (Form window = new Form())
+			{
+				ArrayList inserted = new ArrayList();
+				CardDetect detect = new CardDetect(window);
+				detect.CardInserted += delegate(char c) { inserted.Add(c); };
+				detect.enabled = true;
+				detect.enabled = true;
+				s.Card('X', "bob", new int[0], new int[] { 2 }, pictures, null);
+				s.Insert('X');
+				Scratch.WaitFor(delegate { return inserted.Count == 1; }, 5000);
+
+				detect.enabled = false;
+				s.Card('Y', "bob", new int[0], new int[] { 2 }, pictures, null);
+				s.Insert('Y');
+				Scratch.WaitFor(delegate { return false; }, 1000);
+				Assert.Equal(new object[] { 'X' }, inserted.ToArray());
+			}
+		}
+
+		[Fact]
 		public void DeleteWhenDoneClearsTheCardAndOtherFilesAreCopiedOnceAndLogged()
 		{
 			using (CardScratch s = new CardScratch())

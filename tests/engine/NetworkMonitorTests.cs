@@ -58,6 +58,29 @@ namespace tests.engine
 		}
 
 		[Fact]
+		public void TheTableIsSentWhileAnotherThreadRegistersAddresses()
+		{
+			using (SupportScratch s = new SupportScratch())
+			{
+				DistributedDHCP table = new DistributedDHCP(11, 1);
+				for (int i = 0; i < 1000; i++)
+					table.registerAddress(new IPAddress(new byte[] { 10, 254, (byte)(i / 250), (byte)(i % 250) }), new byte[] { 0, 1, 2, 3, 4, 5 }, true);
+				Thread adder = new Thread(delegate()
+				{
+					for (int i = 0; i < 200; i++)
+					{
+						table.registerAddress(new IPAddress(new byte[] { 10, 255, 0, (byte)i }), new byte[] { 0, 1, 2, 3, 4, 5 }, true);
+						Thread.Sleep(1);
+					}
+				});
+				adder.Start();
+				while (adder.IsAlive)
+					table.dumpTable();
+				Assert.Equal(1200, table.getTable().Count);
+			}
+		}
+
+		[Fact]
 		public void UnlicensedCopiesShareTheirAddresses()
 		{
 			NetworkMonitor first = new NetworkMonitor(ulong.MaxValue);

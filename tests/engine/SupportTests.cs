@@ -25,6 +25,7 @@ namespace tests.engine
 			using (SupportDialogs dialogs = new SupportDialogs())
 			{
 				File.WriteAllText("bob.usr", "username=bob\r\npassword=hunter22\r\nroot=bob\r\n");
+				File.WriteAllText("amy.usr", "username=amy\r\npassword=hunter22\r\nroot=amy\r\n");
 				File.WriteAllText("d2x.WT1", "essid=cams\r\nkey=hunter22\r\n");
 				File.WriteAllText("adapters.vir", "wlan0=192.168.200.1\r\n");
 				File.WriteAllText("ftp.log", "bob stored DSC_0001.JPG\r\n");
@@ -41,6 +42,9 @@ namespace tests.engine
 				Assert.Contains("<Licence>Basic</Licence>", got);
 				Assert.Contains("<Major>2</Major><Minor>0</Minor><Build>0</Build>", got);
 				Assert.Contains("username=bob", got);
+				// a password two profiles share: the second profile is copied whole too
+				Assert.Contains("root=amy\r\n</Contents>", got);
+				Assert.Contains("root=bob\r\n</Contents>", got);
 				Assert.Contains("password=**0**", got);
 				Assert.Contains("key=**0**", got);
 				Assert.DoesNotContain("hunter22", got);

@@ -406,8 +406,9 @@ namespace engine.Product_Support {
 			sb.Append("<User Profiles>\r\n");
 
 			foreach (string profile in profileList) {
+				StreamReader reader = null;
 				try {
-					StreamReader reader = new StreamReader(profile);
+					reader = new StreamReader(profile);
 					sb.Append("<File><Filename>" + profile + "</Filename>\r\n<Contents>\r\n");
 
 					string str;
@@ -417,7 +418,8 @@ namespace engine.Product_Support {
 						// nine-character prefix, so a bare password= line is copied unchanged and
 						// adds no entry.
 						if (str.ToLower().StartsWith("password=") && str.Length > 9) {
-							passwords.Add(str.Substring(9), idCounter);
+							if (!passwords.ContainsKey(str.Substring(9)))
+								passwords.Add(str.Substring(9), idCounter);
 							sb.Append("password=**"+idCounter.ToString()+"**\r\n");
 							idCounter++;
 						}
@@ -427,7 +429,10 @@ namespace engine.Product_Support {
 					reader.Close();
 					sb.Append("</Contents>\r\n</File>\r\n");
 				}
-				catch { }
+				catch {
+					if (reader != null)
+						reader.Close();
+				}
 			}
 
 			sb.Append("</User Profiles>\r\n\r\n");
