@@ -1,6 +1,6 @@
 /* Stand-in for the Windows IP Helper (iphlpapi.dll) and kernel32.dll functions that wt1c's
  * iphelper.cs and engine's Sound.cs / Interop.cs import: GetAdaptersInfo, GetNetworkParams,
- * SendARP, GetRTTAndHopCount, AddIPAddress, DeleteIPAddress, CopyMemory, GetLastError, Beep,
+ * SendARP, GetRTTAndHopCount, AddIPAddress, DeleteIPAddress, RtlMoveMemory, GetLastError, Beep,
  * GetVolumeInformationA. Mono reaches it through the dllmap entries in wt1c.dll.config and
  * engine.dll.config. It answers from this machine (getifaddrs, rtnetlink, /proc/net/arp,
  * /proc/net/route, /etc/resolv.conf, statfs) and sends no packet: ARP answers come from the
@@ -101,9 +101,8 @@ static uint32_t from_errno(int e) {
 	}
 }
 
-/* The lists the callers walk after the call stay here (Next pointers into a managed buffer
- * would move with it). Below 2 GB: the C# code reads Next with IntPtr.ToInt32(). The last
- * few blocks are kept in case another thread is still reading one. */
+/* The lists the callers walk after the call stay here, below 2 GB as in a 32-bit process.
+ * The last few blocks are kept in case another thread is still reading one. */
 static void *keep(size_t size) {
 	static void *blocks[8];
 	static size_t sizes[8];
@@ -477,7 +476,7 @@ API int DeleteIPAddress(uint32_t context) {
 
 /* ---- kernel32 ---- */
 
-API void CopyMemory(void *dest, const void *src, int32_t length) {
+API void RtlMoveMemory(void *dest, const void *src, int32_t length) {
 	if (length > 0) memmove(dest, src, length);
 }
 

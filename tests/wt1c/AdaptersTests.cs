@@ -49,6 +49,12 @@ namespace tests.wt1c
 		}
 
 		[Fact]
+		public void NetworkOfAnUpperHalfSubnet()
+		{
+			Assert.Equal("192.168.200.128", iphelper.getNetwork(IPAddress.Parse("192.168.200.130"), IPAddress.Parse("255.255.255.128")).ToString());
+		}
+
+		[Fact]
 		public void AddAddressAddsItAndDeleteAddressRemovesIt()
 		{
 			network_adapter wlan0 = Wlan0();

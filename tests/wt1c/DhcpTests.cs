@@ -85,11 +85,11 @@ namespace tests.wt1c
 		[Fact]
 		public void ClientsGetOfferThenAckForConsecutiveFreeAddresses()
 		{
-			Assert.Equal("192.168.200.3", Lease(1, Mac(1)).ToString());
-			Assert.Equal("192.168.200.4", Lease(2, Mac(2)).ToString());
+			Assert.Equal("192.168.200.2", Lease(1, Mac(1)).ToString());		// the first address above the server's own
+			Assert.Equal("192.168.200.3", Lease(2, Mac(2)).ToString());
 			Assert.True(server.isLease(Mac(1)) && server.isLease(Mac(2)));
 			IPAddress none;
-			Send(3, 3, Mac(1), null, IPAddress.Parse("192.168.200.4"), host);
+			Send(3, 3, Mac(1), null, IPAddress.Parse("192.168.200.3"), host);
 			Assert.Equal(6, Receive(3, out none));		// NAK for someone else's address
 		}
 
@@ -109,7 +109,7 @@ namespace tests.wt1c
 			// frames without an answer are handled beside the next ones: wait for their effect
 			Assert.True(Scratch.WaitFor(delegate { return !server.isLease(Mac(12)); }, 2000));
 			IPAddress next = Lease(13, Mac(13));
-			Assert.Equal("192.168.200.4", next.ToString());
+			Assert.Equal("192.168.200.3", next.ToString());
 
 			Send(7, 14, Mac(13), next, null, host);					// RELEASE
 			Assert.True(Scratch.WaitFor(delegate { return !server.isLease(Mac(13)); }, 2000));

@@ -55,6 +55,23 @@ namespace tests.wt1c
 		}
 
 		[Fact]
+		public void RenamedProfileSavesAgainAndRemovesUnderItsNewName()
+		{
+			using (new Scratch())
+			{
+				wt1file wf = Sample();
+				wf.save();
+				wf.name = "renamed";
+				wf.save();
+				wf.save();
+				Assert.Equal("renamed=192.168.200.20", File.ReadAllText("hosts.cfg").Trim());
+				wf.remove();
+				Assert.False(File.Exists("renamed.WT1"));
+				Assert.Equal("", File.ReadAllText("hosts.cfg").Trim());
+			}
+		}
+
+		[Fact]
 		public void ValidRangeAndFreeAddressSkipHostsCfg()
 		{
 			Assert.Equal("192.168.0.1 - 192.168.0.254", wt1config_utility.validIPRange(IPAddress.Parse("192.168.0.77"), IPAddress.Parse("255.255.255.0")));

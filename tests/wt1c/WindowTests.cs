@@ -85,6 +85,26 @@ namespace tests.wt1c
 		}
 
 		[Fact]
+		public void ProfileOnAChannelAboveAWt1asLastTakesItsLast()
+		{
+			using (new Scratch())
+			using (new FormDriver(Answer))
+			{
+				File.WriteAllText("bob.usr", "password=pw\n");
+				File.WriteAllText("wt1.cfg", "wt1a=1\r\n");
+				wt1file wf = new wt1file();
+				wf.name = "cam1"; wf.WvLanMode = true; wf.WvLanChannel = 13; wf.FtpUserName = "bob";
+				wf.save();
+
+				wt1config w = new wt1config();
+				w.Show();
+				Select((ListBox)F(w, "profilelist"), "cam1");
+				Assert.Equal(11m, ((NumericUpDown)F(w, "channel")).Value);
+				w.Close();
+			}
+		}
+
+		[Fact]
 		public void SendsToCardImportsCopiesAndRemoves()
 		{
 			using (Scratch s = new Scratch())

@@ -82,7 +82,7 @@ namespace dhcps
 
 			addresses.Add(hostAddress,new Lease(hostAddress,subnetMask,new byte[6]));
 			ExternalCheck(hostAddress,new byte[6]);
-			calculateNetworkNumber(startAddress,false);
+			calculateNetworkNumber(startAddress,true);
 			byte[]  newFrame=new byte[1500];
 
 			incomming.BeginReceiveFrom(newFrame,0,1500,SocketFlags.None,ref remoteEP,handleFrame,new object[]{incomming,newFrame});
@@ -131,7 +131,8 @@ namespace dhcps
 
 			this.socketInLock.WaitOne();
 			if (incomming==null) { this.socketInLock.ReleaseMutex(); return; }	// shut down: the other socket's callback comes here too
-			int recv=from.EndReceiveFrom(iar,ref remoteEP);
+			int recv=0;
+			try { recv=from.EndReceiveFrom(iar,ref remoteEP); } catch (SocketException) {}	// e.g. a reset for an earlier reply: no frame, receive again
 
 			byte[]  newFrame=new byte[1500];
 

@@ -72,13 +72,13 @@ namespace wt1c
 		[DllImport("iphlpapi")]
         private static extern int SendARP(uint destip, uint srcip, int[] macaddr, ref int maclen);
 
-        [DllImport("kernel32", EntryPoint="CopyMemory")] 
+        [DllImport("kernel32", EntryPoint="RtlMoveMemory")] 
         internal static extern void LoadAdapterFromPointer(ref IP_ADAPTER_INFO adapter, IntPtr src, int size); 
 
-        [DllImport("kernel32", EntryPoint="CopyMemory")] 
+        [DllImport("kernel32", EntryPoint="RtlMoveMemory")] 
         private static extern void LoadAdapterFromBytes(ref IP_ADAPTER_INFO adapter, byte[] src, int size); 
  
-        [DllImport("kernel32", EntryPoint="CopyMemory")] 
+        [DllImport("kernel32", EntryPoint="RtlMoveMemory")] 
         internal static extern void LoadAddressFromPointer(ref IP_ADDR_STRING adapter, IntPtr src, int size); 
 
         [DllImport("iphlpapi")] 
@@ -109,16 +109,16 @@ namespace wt1c
 		public static void deleteAddress(UInt64 context) {
 			if (context == 0) return;
 			try {
-				DeleteIPAddress(context);
+				DeleteIPAddress((UInt32)context);
 			} catch {}
 		}
 		
 		#endregion
 
-        [DllImport("kernel32", EntryPoint="CopyMemory")] 
+        [DllImport("kernel32", EntryPoint="RtlMoveMemory")] 
         internal static extern void LoadFixedInfoFromPointer(ref FIXED_INFO info, IntPtr src, int size); 
  
-        [DllImport("kernel32", EntryPoint="CopyMemory")] 
+        [DllImport("kernel32", EntryPoint="RtlMoveMemory")] 
         internal static extern void LoadFixedInfoFromBytes(ref FIXED_INFO info, byte[] src, int size); 
 
         [DllImport("iphlpapi")] 
@@ -126,7 +126,7 @@ namespace wt1c
 
 		public static System.Net.IPAddress getAddressFromBytes(byte[] addressBytes) {
 			if (addressBytes.Length == 4) {
-				long address = addressBytes[0] + addressBytes[1]*256 + addressBytes[2]*65536 + addressBytes[3]*16777216;
+				long address = addressBytes[0] + addressBytes[1]*256 + addressBytes[2]*65536 + addressBytes[3]*16777216L;
 				return new System.Net.IPAddress(address);
 			}
 			return new System.Net.IPAddress(addressBytes);
@@ -190,10 +190,13 @@ namespace wt1c
                 case 0: 
                 case ERROR_BUFFER_OVERFLOW: 
                     byte[] buffer = new byte[ipLength]; 
-                    hr = GetAdaptersInfo(buffer, ref ipLength); 
-                    if (hr != 0) return null; 
-                    LoadAdapterFromBytes(ref adapterInfo, buffer, Marshal.SizeOf(adapterInfo)); 
-					return network_adapter.getAdapters(adapterInfo); 
+                    GCHandle pinned = GCHandle.Alloc(buffer, GCHandleType.Pinned); // the list's Next pointers point into the buffer
+                    try {
+                        hr = GetAdaptersInfo(buffer, ref ipLength); 
+                        if (hr != 0) return null; 
+                        LoadAdapterFromBytes(ref adapterInfo, buffer, Marshal.SizeOf(adapterInfo)); 
+                        return network_adapter.getAdapters(adapterInfo); 
+                    } finally { pinned.Free(); }
 				default:
 					return null;
             } 
@@ -207,10 +210,13 @@ namespace wt1c
 				case 0: 
 				case ERROR_BUFFER_OVERFLOW: 
 					byte[] buffer = new byte[InfoLength]; 
-					hr = GetNetworkParams(buffer, ref InfoLength); 
-					if (hr != 0) return null; 
-					LoadFixedInfoFromBytes(ref fInfo, buffer, Marshal.SizeOf(fInfo)); 
-					return new fixedinfo(fInfo); 
+					GCHandle pinned = GCHandle.Alloc(buffer, GCHandleType.Pinned); // the DNS list's Next pointers point into the buffer
+					try {
+						hr = GetNetworkParams(buffer, ref InfoLength); 
+						if (hr != 0) return null; 
+						LoadFixedInfoFromBytes(ref fInfo, buffer, Marshal.SizeOf(fInfo)); 
+						return new fixedinfo(fInfo); 
+					} finally { pinned.Free(); }
 				default:
 					return null;
 			} 
@@ -342,7 +348,7 @@ namespace wt1c
 			if (local) adapter = this;
 			iphelper.IP_ADDR_STRING address = iplist;
 			al.Add(new IP_Interface(address.IpAddress, address.IpMask, address.Context, adapter));
-			while (address.Next.ToInt32() != 0) { 
+			while (address.Next != IntPtr.Zero) { 
 				iphelper.LoadAddressFromPointer(ref address, address.Next, Marshal.SizeOf(address));
 				al.Add(new IP_Interface(address.IpAddress, address.IpMask, address.Context, adapter));
 			};
@@ -355,7 +361,7 @@ namespace wt1c
 			System.Collections.ArrayList al = new System.Collections.ArrayList();
 			iphelper.IP_ADAPTER_INFO pAdapterInfo = ipl;
 			al.Add(new network_adapter(pAdapterInfo));
-			while (pAdapterInfo.Next.ToInt32() != 0) { 
+			while (pAdapterInfo.Next != IntPtr.Zero) { 
 				iphelper.LoadAdapterFromPointer(ref pAdapterInfo, pAdapterInfo.Next, Marshal.SizeOf(pAdapterInfo)); 
 				al.Add(new network_adapter(pAdapterInfo));
 			} 
@@ -444,7 +450,7 @@ namespace wt1c
 			System.Collections.ArrayList al = new System.Collections.ArrayList();
 			iphelper.IP_ADDR_STRING address = iplist;
 			al.Add(new IP_Interface(address.IpAddress, address.IpMask, address.Context, null));
-			while (address.Next.ToInt32() != 0) { 
+			while (address.Next != IntPtr.Zero) { 
 				iphelper.LoadAddressFromPointer(ref address, address.Next, Marshal.SizeOf(address));
 				al.Add(new IP_Interface(address.IpAddress, address.IpMask, address.Context, null));
 			};

@@ -109,7 +109,9 @@ namespace wt1c
 		public static bool select(string title, string message) {
 			modelselect form = new modelselect(title, message);
 			form.ShowDialog();
-			return form.wt1a_selected;
+			bool selected = form.wt1a_selected;
+			form.Dispose();
+			return selected;
 		}
 		
 		private void okay_Click(object sender, System.EventArgs e) {

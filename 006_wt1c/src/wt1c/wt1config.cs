@@ -912,7 +912,7 @@ namespace wt1c
 				wt1file wf = new wt1file((string)profilelist.SelectedItem);
 				name.Text = wf.name;
 				ssid.Text = wf.WvLanEssId;
-				channel.Value = wf.WvLanChannel;
+				channel.Value = Math.Min(wf.WvLanChannel, channel.Maximum);
 
 				adhoc.Checked = wf.WvLanMode;
 				infrastructure.Checked = !wf.WvLanMode;
@@ -1300,9 +1300,9 @@ namespace wt1c
 				StreamWriter sw = new StreamWriter("wt1.cfg", false, Encoding.ASCII);
 				sw.WriteLine("adapter="+(string)adapter.SelectedItem);
 				sw.WriteLine("ssid="+ssid.Text);
-				sw.WriteLine("channel="+channel.Value.ToString());
 				if(wt1a == 1) { sw.WriteLine("wt1a=1"); }
 				if(wt1a == 0) { sw.WriteLine("wt1a=0"); }
+				sw.WriteLine("channel="+channel.Value.ToString());
 				if(adhoc.Checked) { sw.WriteLine("adhoc=1"); }
 				if(wepenable.Checked) { sw.WriteLine("wep="+key.Text); }
 				if(volume != null) { sw.WriteLine("cfvolume="+volume); }

@@ -29,7 +29,7 @@ namespace wt1c {
                 string str;
                 StreamReader usestream = new StreamReader(@"hosts.cfg", System.Text.Encoding.ASCII);
                 while ((str = usestream.ReadLine()) != null) {
-                    if (str.IndexOf(checkme) != -1) {
+                    if (str.EndsWith("=" + checkme)) {
                         usestream.Close();
                         return true;
                     }

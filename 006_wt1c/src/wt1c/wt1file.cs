@@ -74,7 +74,7 @@ namespace wt1c {
             for (int i = 0; i < key.Length; i++) {
                 if ((key[i] < 'a' || key[i] > 'f') &&
                     (key[i] < 'A' || key[i] > 'F') &&
-                    (key[i] < '0' || key[i] > '9')) {
+                    (key[i] < '0' || key[i] > '9') && key[i] != ' ') {
                     hex = false;
                     break;
                 }
@@ -307,6 +307,7 @@ namespace wt1c {
                 }
                 usestream.Close();
             }
+            oldname = name;
 
         }
         public void remove()

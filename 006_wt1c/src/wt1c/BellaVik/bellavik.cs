@@ -136,7 +136,7 @@ namespace wt1c.BellaVik
                 if (iphelper.gethopcount(ipa, 2) == 1)                          //we're on the same IP subnet already.
                 {
                     transmit(ipa.ToString());                                   //yet that doesn't always mean we're okay - subnetmasks might be lying.
-                    return true;
+                    return !error;
                 }
                 byte[] addressBytes = ipa.GetAddressBytes();
                 if (addressBytes[3] != 254)
@@ -157,7 +157,7 @@ namespace wt1c.BellaVik
                             return false; 
                         }
                         iphelper.deleteAddress(newAddress);
-                        return true;
+                        return !error;
                     }
                     else                                                            //not on same ip subnet
                     {
