@@ -46,6 +46,9 @@ namespace tests.wt1c
 			Assert.Equal("192.168.200.1 (wlan0 (veth))", wlan0.getAdapterID());
 			Assert.Equal("0.0.0.0", wlan0.getGateway().ToString());
 			Assert.False(wlan0.DHCPEnabled);
+			// wlan0's subnet is in use, but not by another adapter than wlan0
+			Assert.True(iphelper.isSubnetUsed(IPAddress.Parse("192.168.200.9"), IPAddress.Parse("255.255.255.0")));
+			Assert.False(iphelper.isSubnetUsed(IPAddress.Parse("192.168.200.9"), IPAddress.Parse("255.255.255.0"), wlan0));
 		}
 
 		[Fact]

@@ -241,7 +241,7 @@ namespace wt1c
 			System.Net.IPAddress network = getNetwork(address, subnet);
 			if (network == null) throw new Exception("Invalid address format!");
 			network_adapter[] adapters = getAdapters();
-			foreach(network_adapter adapter in adapters) if ((host == null || host != adapter)) {
+			foreach(network_adapter adapter in adapters) if ((host == null || host.Name != adapter.Name)) {
 				foreach(IP_Interface ip in adapter.Addresses) {
 					System.Net.IPAddress adnet = getNetwork(ip.address, ip.subnet);
 					if (network.Equals(adnet)) return true;
