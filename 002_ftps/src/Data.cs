@@ -42,7 +42,7 @@ namespace ftps
             if (username_in.IndexOf("/") != -1)
             {
                 username = username_in.Substring(0, username_in.IndexOf("/"));
-                psfix = username_in.Substring(username_in.IndexOf("/") + 1);
+                psfix = username_in.Substring(username_in.IndexOf("/") + 1).Replace("/", "_").Replace("\\", "_").Replace("..", "_").Replace(":", "_");
             }
 
             if (username_in.ToLower() == "anonymous")
@@ -52,7 +52,7 @@ namespace ftps
 
             if (!authenticated)
             {
-                if (!File.Exists(configpath + username + ".usr"))
+                if (username.IndexOfAny(new char[] { '\\', ':' }) != -1 || !File.Exists(configpath + username + ".usr"))
                 {
                     authenticated = false;
                     return;
@@ -225,7 +225,7 @@ namespace ftps
                     {
                         StreamReader sr = new StreamReader(configpath + "setup.cfg", Encoding.ASCII);
                         String buf;
-
+                        serverroot = "";
 
                         while ((buf = sr.ReadLine()) != null)
                         {
@@ -356,6 +356,8 @@ namespace ftps
         {
 
             filepath = stripparentsegments(filepath);
+            // the special folders are for the root and home settings, not for the client's path
+            filepath = Regex.Replace(filepath, "%(mydocuments|mypictures|mydesktop)%", "$1");
 
             /**
              * This set of if statements determines the filename transformation to apply.  It ends up with a series of

@@ -324,8 +324,10 @@ namespace ftps {
                                 else if (numwaited > 6000)
                                 {
                                     datafile.store_failure();
+                                    commsocket.Shutdown(SocketShutdown.Receive); // the next receive ends the transfer
                                     break;
                                 }
+                                numwaited++;
                             }
                         } while ((commsocket.Available == 0) && (!commsocket.Poll(10, SelectMode.SelectRead)));
                     }

@@ -44,7 +44,7 @@ namespace ftps
 
 			statusflag = new Mutex();
 			fs = new LocalFileSystem();
-			clientlist = new ArrayList();
+			clientlist = ArrayList.Synchronized(new ArrayList());
 			userlist_lock = new ManualResetEvent(true);
 		}
 
@@ -58,7 +58,7 @@ namespace ftps
 
 			statusflag = new Mutex();
 			fs = new LocalFileSystem();
-			clientlist = new ArrayList();
+			clientlist = ArrayList.Synchronized(new ArrayList());
 			userlist_lock = new ManualResetEvent(true);
 		}
 
@@ -72,7 +72,7 @@ namespace ftps
 
 			statusflag = new Mutex();
 			fs = new LocalFileSystem();
-			clientlist = new ArrayList();
+			clientlist = ArrayList.Synchronized(new ArrayList());
 			userlist_lock = new ManualResetEvent(true);
 		}
 
@@ -191,7 +191,7 @@ namespace ftps
 			try
 			{
 				Socket s = new Socket(AddressFamily.InterNetwork,SocketType.Stream,ProtocolType.Tcp);
-				s.Connect(new IPEndPoint(IPAddress.Parse("127.0.0.1"),portno));
+				s.Connect(new IPEndPoint(listenIP.Equals(IPAddress.Any) ? IPAddress.Loopback : listenIP,portno));
 				s.Close();
 			}
 			catch {}// connect to local socket to bounce out of the infinite wait listening to the inbound queue

@@ -241,8 +241,22 @@ namespace ftps
 					{
 						data.kill();
 					}
-					this.data = new DataChannel(this,buf.Substring(5),ref address,ref error);
-					send_msg("200 Port Command Sucessful");
+					try
+					{
+						this.data = new DataChannel(this,buf.Substring(5),ref address,ref error);
+						if (this.data.check_active() == true)
+						{
+							send_msg("200 Port Command Sucessful");
+						}
+						else
+						{
+							send_err("Failed to open an active data connection.","425 Can't Open Data Connection!");
+						}
+					}
+					catch
+					{
+						send_err("Syntax error in PORT command.","501 Syntax Error in Arguments");
+					}
 				} // end of Port command
 
 				else if(buf.ToUpper().StartsWith("STOR"))
@@ -316,12 +330,26 @@ namespace ftps
 
 				else if (buf.ToUpper().StartsWith("LIST"))
 				{
-					this.data.send_list();
+					if (data == null)
+					{
+						send_err("Attempt to send data before data connection was made.", "425 Could Not Open Data Connection!");
+					}
+					else
+					{
+						this.data.send_list();
+					}
 				} // end List command (directory listing)
 				
 				else if (buf.ToUpper().StartsWith("NLST"))
 				{
-					data.send_nlist();
+					if (data == null)
+					{
+						send_err("Attempt to send data before data connection was made.", "425 Could Not Open Data Connection!");
+					}
+					else
+					{
+						data.send_nlist();
+					}
 				} // end Name List command (short directory listing)
 	
 				else if (buf.ToUpper().StartsWith("MKD"))
@@ -439,7 +467,11 @@ namespace ftps
 
 		private void type(string buffer)
 		{
-			if ((buffer[5] == 'I')||(buffer[5] == 'i'))
+			if (buffer.Length < 6)
+			{
+				send_err("Unsupported transfer mode selected.","501 Syntax Error in Arguments");
+			}
+			else if ((buffer[5] == 'I')||(buffer[5] == 'i'))
 			{
 				this.mode = IMAGE_MODE;
 				send_msg("200 Type set to I");

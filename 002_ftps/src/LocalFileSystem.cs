@@ -77,7 +77,12 @@ namespace ftps
 		}
 		public void createpath(String path)
 		{
-			path = path.Substring(0, path.LastIndexOf("/"));
+			int end = path.LastIndexOfAny(new char[] { '/', '\\' });
+			if (end == -1)
+			{
+				return;
+			}
+			path = path.Substring(0, end);
 			if (!Directory.Exists(path))
 			{
 				Directory.CreateDirectory(path);
@@ -104,8 +109,13 @@ namespace ftps
 			{
 				if ((direction == true))
 				{
-					String dir = path.Substring(0, path.LastIndexOf("."));
-					String ext = path.Substring(path.LastIndexOf("."));
+					int dot = path.LastIndexOf(".");
+					if (dot <= path.LastIndexOfAny(new char[] { '/', '\\' }))
+					{
+						dot = path.Length; // no extension
+					}
+					String dir = path.Substring(0, dot);
+					String ext = path.Substring(dot);
 					idcnt = 1;
 					for (; File.Exists(dir + "." + idcnt.ToString() + ext); idcnt++);
 						localpath = path = dir + "." + idcnt.ToString() + ext;
@@ -121,7 +131,7 @@ namespace ftps
 				}
 				else
 				{
-					datafile = new FileStream(path, FileMode.Create, FileAccess.Read);
+					datafile = new FileStream(path, FileMode.Open, FileAccess.Read);
 				}
 				fileopen = true;
 			}
@@ -220,6 +230,7 @@ namespace ftps
 			datafile.Close();
 
 			errorcode = 128;
+			File.Delete(localpath + ".frag");
 			File.Move(localpath, (localpath + ".frag"));
 		}
 		public void store_failure()
@@ -248,6 +259,7 @@ namespace ftps
 			datafile.Close();
 
 			errorcode = 64;
+			File.Delete(localpath + ".frag");
 			File.Move(localpath, (localpath + ".frag"));
 		}
 		private void start_store()

@@ -71,12 +71,17 @@ namespace tests.ftps
 			return Cmd("PASS " + pass);
 		}
 
+		/// <summary>PASV and the data connection to it.</summary>
+		public TcpClient Passive()
+		{
+			Match m = Regex.Match(Cmd("PASV"), @"(\d+),(\d+),(\d+),(\d+),(\d+),(\d+)");
+			return new TcpClient("127.0.0.1", int.Parse(m.Groups[5].Value) * 256 + int.Parse(m.Groups[6].Value));
+		}
+
 		/// <summary>PASV then STOR; returns the reply after the transfer.</summary>
 		public string Put(string name, byte[] data)
 		{
-			Match m = Regex.Match(Cmd("PASV"), @"(\d+),(\d+),(\d+),(\d+),(\d+),(\d+)");
-			int dport = int.Parse(m.Groups[5].Value) * 256 + int.Parse(m.Groups[6].Value);
-			TcpClient d = new TcpClient("127.0.0.1", dport);
+			TcpClient d = Passive();
 			string r = Cmd("STOR " + name);
 			d.GetStream().Write(data, 0, data.Length);
 			d.Close();
@@ -86,8 +91,7 @@ namespace tests.ftps
 		/// <summary>PASV then a listing command; returns what came over the data connection.</summary>
 		public string List(string cmd)
 		{
-			Match m = Regex.Match(Cmd("PASV"), @"(\d+),(\d+),(\d+),(\d+),(\d+),(\d+)");
-			TcpClient d = new TcpClient("127.0.0.1", int.Parse(m.Groups[5].Value) * 256 + int.Parse(m.Groups[6].Value));
+			TcpClient d = Passive();
 			Cmd(cmd);
 			string text = new StreamReader(d.GetStream(), Encoding.ASCII).ReadToEnd();
 			d.Close();

@@ -34,14 +34,18 @@ namespace tests.ftps
 					Assert.StartsWith("226", c.Put("day1/DSC_0001.JPG", jpeg));
 					// the session's file list names the files alone
 					Assert.Equal(".\nDSC_0001.JPG\nDSC_0002.JPG\nDSC_0001.1.JPG\nDSC_0001.JPG\n", c.List("NLST"));
+					// a name without an extension is numbered too
+					Assert.StartsWith("226", c.Put("day2/NOTES", jpeg));
+					Assert.StartsWith("226", c.Put("day2/NOTES", Encoding.ASCII.GetBytes("other notes")));
 				}
-				WaitFor(delegate { return got.Count == 4; });
-				Assert.Equal(4, got.Count);
+				WaitFor(delegate { return got.Count == 6; });
+				Assert.Equal(6, got.Count);
 				string folder = Path.Combine(s.dir, "store/cams/bob/day1");
 				Assert.True(File.Exists(Path.Combine(folder, "DSC_0001.JPG")));
 				Assert.True(File.Exists(Path.Combine(folder, "DSC_0001.1.JPG")));
 				Assert.True(File.Exists(Path.Combine(folder, "DSC_0002.JPG")));
 				Assert.Equal(3, Directory.GetFiles(folder).Length);
+				Assert.Equal("other notes", File.ReadAllText(Path.Combine(s.dir, "store/cams/bob/day2/NOTES.1")));
 				foreach (string g in got)
 				{
 					Assert.StartsWith("bob|", g);
@@ -55,14 +59,24 @@ namespace tests.ftps
 		{
 			using (FtpScratch s = new FtpScratch())
 			{
+				// a setup file without a root line, as the user form reads it
+				File.WriteAllText("setup.cfg", "equivthresh=102400\r\n");
+				ftpuser.setserverroot();
 				new ftpuser("amy", "pw", "in", "", true, false, false, false, false);
+				new ftpuser("root", "pw", "", "", true, false, false, false, false);
 				s.Start();
 				using (FtpClient c = new FtpClient(s.port))
 				{
 					c.Login("amy", "pw");
 					Assert.StartsWith("226", c.Put("a.jpg", jpeg));
 				}
+				using (FtpClient c = new FtpClient(s.port))
+				{
+					c.Login("root", "pw");
+					Assert.StartsWith("226", c.Put("b.jpg", jpeg));
+				}
 				Assert.True(File.Exists(Path.Combine(s.dir, "in/a.jpg")));
+				Assert.True(File.Exists(Path.Combine(s.dir, "b.jpg")));
 			}
 		}
 
@@ -118,6 +132,50 @@ namespace tests.ftps
 		}
 
 		[Fact]
+		public void ListingWithoutADataChannelOrABarePortIsRefusedAndTheSessionGoesOn()
+		{
+			using (FtpScratch s = new FtpScratch())
+			{
+				new ftpuser("cam", "pw", "cam", "", true, false, false, false, true);
+				s.Start();
+				using (FtpClient c = new FtpClient(s.port))
+				{
+					c.Login("cam", "pw");
+					Assert.StartsWith("425", c.Cmd("LIST"));
+					Assert.StartsWith("425", c.Cmd("NLST"));
+					Assert.StartsWith("501", c.Cmd("PORT"));
+					Assert.StartsWith("200", c.Cmd("NOOP"));
+				}
+			}
+		}
+
+		[Fact]
+		public void EachAbortedUploadKeepsItsFragment()
+		{
+			using (FtpScratch s = new FtpScratch())
+			{
+				new ftpuser("cam", "pw", "cam", "", true, true, false, false, false);
+				s.Start();
+				using (FtpClient c = new FtpClient(s.port))
+				{
+					c.Login("cam", "pw");
+					foreach (string part in new string[] { "first part", "second part" })
+					{
+						System.Net.Sockets.TcpClient d = c.Passive();
+						Assert.StartsWith("150", c.Cmd("STOR x.jpg"));
+						d.GetStream().Write(Encoding.ASCII.GetBytes(part), 0, part.Length);
+						Thread.Sleep(100);
+						Assert.StartsWith("426", c.Cmd("ABOR"));
+						Assert.StartsWith("226", c.Reply());
+						d.Close();
+					}
+					Assert.StartsWith("200", c.Cmd("NOOP"));
+				}
+				Assert.Equal("second part", File.ReadAllText(Path.Combine(s.dir, "cam/x.jpg.frag")));
+			}
+		}
+
+		[Fact]
 		public void AClientClosingWithoutQuitEndsItsSessionWithoutAnError()
 		{
 			using (FtpScratch s = new FtpScratch())
@@ -159,6 +217,20 @@ namespace tests.ftps
 				Assert.True(refused());
 				Assert.Equal(0, s.server.getstatus());
 				c.Dispose();
+				// a server on one adapter's address goes down too
+				s.server = new ftp_server(10, System.Net.IPAddress.Parse("192.168.200.1"));
+				s.server.setPort(s.port);
+				s.server.start_parallel();
+				WaitFor(delegate { return s.server.getstatus() == 1; });
+				s.server.kill();
+				Func<bool> closed = delegate
+				{
+					System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Parse("192.168.200.1"), s.port);
+					try { l.Start(); l.Stop(); return true; }
+					catch (System.Net.Sockets.SocketException) { return false; }
+				};
+				WaitFor(closed);
+				Assert.True(closed());
 			}
 		}
 	}
