@@ -209,12 +209,11 @@ namespace engine
 			{
 				string uname;
 				uname = new FileInfo(file).Name;
-				// Returns from the whole handler, so files after this one are not listed and the
-				// radio button below is not switched.
+				// A name that is only the extension is skipped; the files after it are still listed.
 				if (uname.Length<=4)
 				{
 					// if it is short, an error occured.
-					return;
+					continue;
 				}
 				uname = uname.Substring(0,uname.Length-4); //remove .usr
 

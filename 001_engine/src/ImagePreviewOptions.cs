@@ -220,7 +220,7 @@ namespace engine
 			// heightV
 			// 
 			this.heightV.BackColor = System.Drawing.Color.Black;
-			this.heightV.Enabled = false;
+			this.heightV.Enabled = true;
 			this.heightV.ForeColor = System.Drawing.Color.White;
 			this.heightV.Location = new System.Drawing.Point(104, 196);
 			this.heightV.Name = "heightV";
@@ -242,7 +242,7 @@ namespace engine
 			// widthV
 			// 
 			this.widthV.BackColor = System.Drawing.Color.Black;
-			this.widthV.Enabled = false;
+			this.widthV.Enabled = true;
 			this.widthV.ForeColor = System.Drawing.Color.White;
 			this.widthV.Location = new System.Drawing.Point(24, 196);
 			this.widthV.Name = "widthV";

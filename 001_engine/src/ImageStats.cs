@@ -49,7 +49,7 @@ namespace engine
 				if (red[x]+blue[x]+green[x] > tmax) { tmax = red[x]+blue[x]+green[x]; }
 			}
 			
-			if (rmax > bmax & rmax > gmax) { max = rmax; }
+			if (rmax >= bmax & rmax > gmax) { max = rmax; }
 				else if (bmax > rmax & bmax > gmax) { max = bmax; }
 			else { max = gmax; }
 		}

@@ -245,7 +245,7 @@ namespace engine
             {
                 string name = (new FileInfo(file)).Name;
                 if (name.Length <= 4)
-                    break;
+                    continue;
                 name = name.Substring(0, name.Length - 4); // strip the .usr extension
                 bool check = true;
                 if (userlist.Length != 0)
@@ -893,7 +893,7 @@ namespace engine
         private bool saveSettings(string filename)
         {
             bool retVal = true;
-            StreamWriter outputFile;
+            StreamWriter outputFile = null;
             try
             {
                 outputFile = new StreamWriter(filename, false, System.Text.Encoding.ASCII);
@@ -923,6 +923,8 @@ namespace engine
             }
             catch
             {
+                if (outputFile != null)
+                    try { outputFile.Close(); } catch { }
                 retVal = false;
             }
             return retVal;
@@ -950,7 +952,7 @@ namespace engine
             try
             {
                 inputFile = new StreamReader(filename, System.Text.Encoding.ASCII);
-                this.newImageEnable.Checked = this.randomOrder.Checked = this.startTimeLabel.Checked = this.stopTimeLabel.Checked = this.userLimits.Checked = false;
+                this.newImageEnable.Checked = this.newFrontOfQueue.Checked = this.randomOrder.Checked = this.startTimeLabel.Checked = this.stopTimeLabel.Checked = this.userLimits.Checked = false;
                 ArrayList users = new ArrayList();
                 while ((line = inputFile.ReadLine()) != null)
                 {

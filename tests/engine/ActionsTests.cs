@@ -120,6 +120,25 @@ namespace tests.engine
 		}
 
 		[Fact]
+		public void MoveReplacesAnEarlierFileOfTheSameName()
+		{
+			using (Scratch s = new Scratch())
+			{
+				File.WriteAllText("bob.act", "MOVE moved,,\r\n");
+				ActionFile actions = new ActionFile("bob");
+				foreach (string content in new string[] { "first", "second" })
+				{
+					File.WriteAllText("a.jpg", content);
+					string f = Path.Combine(s.dir, "a.jpg");
+					actions.Run(ref f);
+					Assert.Equal(Path.Combine(s.dir, "moved/a.jpg"), f);
+				}
+				Assert.Equal("second", File.ReadAllText("moved/a.jpg"));
+				Assert.False(File.Exists("a.jpg"));
+			}
+		}
+
+		[Fact]
 		public void ANewUsersActionsAreSavedUnderTheUsersName()
 		{
 			using (FtpScratch s = new FtpScratch())

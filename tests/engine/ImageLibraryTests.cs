@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using engine;
 using engine.ImageDB;
 using Xunit;
@@ -63,6 +64,20 @@ namespace tests.engine
 			for (ImageDB_Entry e = loaded.getNext(ref handle); e != null; e = loaded.getNext(ref handle))
 				names += Name(e) + ":" + e.owner + ":" + (e.uploadTime - day).Days + " ";
 			Assert.Equal("a.jpg:bob:0 b.JPEG:amy:1 c.tif:bob:2 d.jpg:amy:3 e.jpg:amy:4 ", names);
+		}
+
+		[Fact]
+		public void ASaveToAFullDiskLetsOtherThreadsIn()
+		{
+			ImageDatabase db = Library();
+			Thread save = new Thread(delegate() { db.saveDatabase("/dev/full"); });
+			save.Start();
+			save.Join();
+			ImageDB_Entry last = null;
+			Thread browse = new Thread(delegate() { try { last = db.getLast(); } catch { } });
+			browse.Start();
+			browse.Join(5000);
+			Assert.Equal("d.jpg", Name(last));
 		}
 
 		[Fact]

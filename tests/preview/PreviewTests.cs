@@ -265,6 +265,20 @@ namespace tests.preview
 			}
 		}
 
+		[Fact]
+		public void SetupLoadsAnInOrderSsfOverFrontOfQueue()
+		{
+			File.WriteAllText("inorder.ssf", "FrameTime=4\r\n");
+			SlideShowSetup setup = new SlideShowSetup(4, 5, false, false);
+			windows.Add(setup);
+			setup.Show();
+			((RadioButton)Get(setup, "newFrontOfQueue")).Checked = true;
+			Call(setup, "loadSettings", "inorder.ssf");
+			FormDriver.Click(setup, "startButton");
+			Assert.True(setup.valid);
+			Assert.False(setup.showNewInOrder);
+		}
+
 		void Remove(ImagePreview p, RemoveImage.deleteTypes how)
 		{
 			using (FormDriver driver = new FormDriver(delegate(Form f)
@@ -375,6 +389,24 @@ namespace tests.preview
 					if (points[i].Y < points[peak].Y) peak = i;
 				Assert.InRange(peak - 1, values[c] - 2, values[c] + 2);
 				Assert.Equal(0f, points[peak].Y);
+			}
+
+			// red and blue peaks alike and above green's: green is drawn to their scale
+			Bitmap two = new Bitmap(2, 1);
+			two.SetPixel(0, 0, Color.FromArgb(200, 100, 50));
+			two.SetPixel(1, 0, Color.FromArgb(200, 120, 50));
+			Assert.Equal(50f, new ImageStats(two).HistogramPlot(ChannelSelect.Green, 256, 100)[101].Y);
+		}
+
+		[Fact]
+		public void OptionsOnPhysicalSizeTakeTheWidthAndHeight()
+		{
+			foreach (ImagePreviewOptions options in new ImagePreviewOptions[] { new ImagePreviewOptions(), new ImagePreviewOptions(1.5F, 15, 240, 255) })
+			{
+				Assert.True(((RadioButton)Get(options, "physicalSize")).Checked);
+				Assert.True(((TextBox)Get(options, "widthV")).Enabled);
+				Assert.True(((TextBox)Get(options, "heightV")).Enabled);
+				options.Dispose();
 			}
 		}
 	}

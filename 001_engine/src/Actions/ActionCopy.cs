@@ -66,7 +66,11 @@ namespace engine.Actions
 				if(!move)
 					File.Copy(filename, newFile, true);
                 else
+                {
+                    if (File.Exists(newFile))
+                        File.Delete(newFile);
                     File.Move(filename, newFile);
+                }
 				filename = newFile;
 
 			}

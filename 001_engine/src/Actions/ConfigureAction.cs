@@ -462,6 +462,7 @@ namespace engine.Actions
             catch(Exception)
             {
                 MessageBox.Show("Please adjust your settings and try again.","Error Generating Script!");
+                return;
             }
             this.Close();
         }

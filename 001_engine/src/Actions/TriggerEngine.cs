@@ -18,6 +18,7 @@ namespace engine.Actions {
 		RenamedEventHandler renamedEvent;
 		FileSystemWatcher progressMonitor;
 		Process processor;
+		Timer timer;
 		
 		bool complete = false;
 		Mutex completeLock = new Mutex();
@@ -62,7 +63,7 @@ namespace engine.Actions {
 				processor.Start();
 
 				timeoutEvent = new TimerCallback(imageProcessed);
-				Timer timer = new Timer(timeoutEvent, this, new TimeSpan(0, 0, 10, 0, 0), new TimeSpan(0, 0, 0, 0, -1));
+				timer = new Timer(timeoutEvent, this, new TimeSpan(0, 0, 10, 0, 0), new TimeSpan(0, 0, 0, 0, -1));
 			} catch {
 				imageProcessed();
 			}
@@ -104,10 +105,14 @@ namespace engine.Actions {
 				if (progressMonitor != null) {
 					progressMonitor.Changed -= modifiedEvent;
 					progressMonitor.Renamed -= renamedEvent;
+					progressMonitor.Dispose();
 				}
 				if (processor != null) {
 					processor.Exited -= closedEvent;
+					processor.Dispose();
 				}
+				if (timer != null)
+					timer.Dispose();
 				complete = true;
 				completeLock.ReleaseMutex();
 				waitForDone.Set();

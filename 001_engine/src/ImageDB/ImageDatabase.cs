@@ -97,12 +97,11 @@ namespace engine.ImageDB {
 				}
 				imagesLock.ReleaseMutex();
 
-				// Temporary entries raise no event and cause no save; for other entries the event
-				// runs on a new thread, and the file is rewritten only when the entry was new.
-				if (!image.temporary) {
+				// Temporary and rejected entries raise no event and cause no save; for a new entry
+				// the event runs on a new thread, and the file is rewritten.
+				if (!image.temporary && added) {
 					ImageDB_EventThread.Start(this, image);
-					if (added)
-						updateDatabase();
+					updateDatabase();
 				}
 			}
 		}
@@ -157,11 +156,14 @@ namespace engine.ImageDB {
 				// gone are skipped by ImageDB_Entry.save.
 				StreamWriter sw = new StreamWriter(filename, false, System.Text.Encoding.ASCII);
 				imagesLock.WaitOne();
-				foreach (ImageDB_Entry i in images) {
-					i.save(sw);
+				try {
+					foreach (ImageDB_Entry i in images) {
+						i.save(sw);
+					}
+				} finally {
+					imagesLock.ReleaseMutex();
+					sw.Close();
 				}
-				imagesLock.ReleaseMutex();
-				sw.Close();
 			} catch {
 			}
 		}

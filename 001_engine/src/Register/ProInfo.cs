@@ -80,6 +80,7 @@ namespace engine.Register {
 				idx = 5;
 
 			if (idx != current) {
+				Image old = currentSlide.Image;
 				if (idx == 1)
 					currentSlide.Image = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("engine.Register.ProInfo.feature1_synch.jpg"));
 				else if (idx == 2)
@@ -91,6 +92,8 @@ namespace engine.Register {
 				else if (idx == 5)
 					currentSlide.Image = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("engine.Register.ProInfo.feature5_support.jpg"));
 
+				if (old != null)
+					old.Dispose();
 				current = idx;
 			}
 		}
