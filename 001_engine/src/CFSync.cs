@@ -580,16 +580,23 @@ namespace engine
 					{
 						if((!fi.ToUpper().EndsWith(".NEF")) || tempdownloadnefs == true)
 						{
-							FileInfo f = new FileInfo(fi);
-							FileAttributes fa = f.Attributes;
-							if((fa & FileAttributes.ReadOnly) != FileAttributes.ReadOnly)
+							try
 							{
-								File.Delete(fi);
+								FileInfo f = new FileInfo(fi);
+								FileAttributes fa = f.Attributes;
+								if((fa & FileAttributes.ReadOnly) != FileAttributes.ReadOnly)
+								{
+									File.Delete(fi);
+								}
+								else
+								{
+									File.SetAttributes(fi, fa ^ FileAttributes.ReadOnly);
+									File.Delete(fi);
+								}
 							}
-							else
+							catch(Exception e)
 							{
-								File.SetAttributes(fi, fa ^ FileAttributes.ReadOnly);
-								File.Delete(fi);
+								err = err + "Could not delete " + fi + ": " + e.Message + "\n";
 							}
 						}
 					}
