@@ -17,6 +17,7 @@ namespace engine
 		private CardDetect owner;
 		private Thread thread;
 		private volatile bool running = false;
+		private Hashtable known;
 
 		public CardWatcher(CardDetect owner)
 		{
@@ -26,6 +27,7 @@ namespace engine
 		public void Start()
 		{
 			running = true;
+			known = present();
 			thread = new Thread(new ThreadStart(watch));
 			thread.IsBackground = true;
 			thread.Start();
@@ -49,7 +51,6 @@ namespace engine
 
 		private void watch()
 		{
-			Hashtable known = present();
 			while (running)
 			{
 				Thread.Sleep(200);
