@@ -7,7 +7,7 @@
  * neighbour table, hop counts from the routing table (round-trip times are not measured: 0).
  * AddIPAddress/DeleteIPAddress add and delete addresses for real (rtnetlink); the NTE context
  * of an address is its IPv4 address. Structs are laid out as Mono marshals the C# ones.
- * Built by 006_wt1c/wt1c.csproj with gcc into bin/libwinapi.so. */
+ * Built by wt1c/wt1c.csproj with gcc into bin/libwinapi.so. */
 #define _GNU_SOURCE
 #include <arpa/inet.h>
 #include <errno.h>

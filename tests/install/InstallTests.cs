@@ -28,7 +28,7 @@ namespace tests.install
 			scratch.Dispose();
 		}
 
-		// what the setup program does after copying the files (004_installitpsetup/example/setup.cs)
+		// what the setup program does after copying the files (install_itpsetup/example/setup.cs)
 		void RunInstall()
 		{
 			initialsetup step = new initialsetup();

@@ -1,7 +1,7 @@
 // The setup program's part of the installation: after the files are copied into the install
 // folder, it runs the Install custom action (initialsetup) with that folder, as the Windows
 // Installer would. Mono's installutil does not load it, so this does.
-//   mcs -r:bin/install_itpsetup.dll -r:System.Configuration.Install 004_installitpsetup/example/setup.cs -out:bin/setup.exe
+//   mcs -r:bin/install_itpsetup.dll -r:System.Configuration.Install install_itpsetup/example/setup.cs -out:bin/setup.exe
 //   mono bin/setup.exe <install folder>
 using System;
 using System.Collections;
