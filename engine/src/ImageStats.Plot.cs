@@ -4,7 +4,7 @@ using System.Drawing;
 namespace engine
 {
 	/// <summary>
-	/// The other half of ImageStats: counting pixels into the bins and the plotted outline.
+	/// ImageStats: counting pixels into the bins and the plotted outline.
 	/// </summary>
 	internal partial class ImageStats
 	{

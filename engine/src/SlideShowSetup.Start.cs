@@ -4,7 +4,7 @@ using System.Collections;
 namespace engine
 {
 	/// <summary>
-	/// The other half of SlideShowSetup: the Start button.
+	/// SlideShowSetup's Start button.
 	/// </summary>
 	internal partial class SlideShowSetup
 	{
