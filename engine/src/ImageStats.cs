@@ -90,15 +90,15 @@ namespace engine
 				unsafe
 				{
 					byte* bmd = (byte*)(void*)bd.Scan0;
-					int r,b,g;
+					int r,g,b;
 					for(int y=0;y<img.Height;y++)
 					{
 						for(int x=0;x<img.Width;x++)
 						{
 							r = (bmd[rawImagePos(x,y,scanline)+2]);
-							b = (bmd[rawImagePos(x,y,scanline)+1]);
-							g = (bmd[rawImagePos(x,y,scanline)]);
-							Hist_AddSite(r,b,g);
+							g = (bmd[rawImagePos(x,y,scanline)+1]);
+							b = (bmd[rawImagePos(x,y,scanline)]);
+							Hist_AddSite(r,g,b);
 						}
 					}
 				}
