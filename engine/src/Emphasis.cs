@@ -15,7 +15,7 @@ namespace engine {
 		/// the threshold has all three of its channels inverted.  By default only fully
 		/// saturated channels count as blown out.</summary>
 		public static Image InvertBlown(Bitmap source) {
-			return InvertBlown(source, (byte)0xFF);
+			return InvertBlown(source, 0xFF);
 		}
 		public static unsafe Image InvertBlown(Bitmap source, byte thresh) {
 			Bitmap result = (Bitmap)source.Clone();
@@ -95,7 +95,7 @@ namespace engine {
 					}
 
 					if (shadowParts == 0)  {
-						pPixel[rawImagePos(x,y,stride)] = (byte)0;
+						pPixel[rawImagePos(x,y,stride)] = 0;
 					}
 					else {
 						// With shadow 15, (5,5,5) gives shadowParts 30, and (5/2+128)*30/45 = 87

@@ -133,11 +133,11 @@ namespace engine
             if (NewDelay >= 3 && NewDelay <= 600)
                 this.newImageTime.Value = (decimal)NewDelay;
             else
-                this.newImageTime.Value = (decimal)3;
+                this.newImageTime.Value = 3;
             if (Delay >= 3 && Delay <= 600)
                 this.frameTime.Value = (decimal)Delay;
             else
-                this.frameTime.Value = (decimal)3;
+                this.frameTime.Value = 3;
             if (NewShow)
                 this.newImageEnable.Checked = true;
             else
@@ -168,11 +168,11 @@ namespace engine
             if (NewDelay >= 3 && NewDelay <= 600)
                 this.newImageTime.Value = (decimal)NewDelay;
             else
-                this.newImageTime.Value = (decimal)3;
+                this.newImageTime.Value = 3;
             if (Delay >= 3 && Delay <= 600)
                 this.frameTime.Value = (decimal)Delay;
             else
-                this.frameTime.Value = (decimal)3;
+                this.frameTime.Value = 3;
             if (NewShow)
                 this.newImageEnable.Checked = true;
             else
