@@ -451,8 +451,8 @@ namespace ftps_tray
 			{
 				LastSlash = file.LastIndexOf(System.IO.Path.DirectorySeparatorChar)+1;
 				name = file.Substring(LastSlash,  file.LastIndexOf(".usr")-LastSlash);
-				TreeNode Me = new TreeNode(name,1,1);
-				Users.Nodes.Add(Me);
+				TreeNode userNode = new TreeNode(name,1,1);
+				Users.Nodes.Add(userNode);
 			}
 
 			user.Nodes.Clear();
