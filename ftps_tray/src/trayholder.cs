@@ -672,19 +672,19 @@ namespace ftps_tray
 		private void traymenu_Popup(object sender, EventArgs e)
 		{
 			syncStatusMenu.Checked  = (syncservice.autoHide?false:true);
-			bool isALMELIX = (engine.LicencingInfo.Edition==engine.LicencingInfo.ALMELIXVersion.Professional);
+			bool isProfessional = (engine.LicencingInfo.Edition==engine.LicencingInfo.ALMELIXVersion.Professional);
 			if(engine.LicencingInfo.serialNumber==0xFFFFFFFFFFFFFFFF)this.purchase.Visible=true;
-			if(this.dhcpEnableMenu.Visible!=isALMELIX){
-				this.dhcpEnableMenu.Visible=isALMELIX;
-				this.DHCPMenuSeperator.Visible=isALMELIX;
-				this.syncScan.Visible=isALMELIX;
-				this.syncStatusMenu.Visible=isALMELIX;
-				this.allowAuto.Visible=isALMELIX;
-				this.detectCard.Visible=isALMELIX;
-				this.SyncMenuSeperator.Visible=isALMELIX;
-				this.synchronizeCard.Visible=isALMELIX;
-				this.previewMenu.Visible=isALMELIX;
-				this.slideshowMenu.Visible=isALMELIX;
+			if(this.dhcpEnableMenu.Visible!=isProfessional){
+				this.dhcpEnableMenu.Visible=isProfessional;
+				this.DHCPMenuSeperator.Visible=isProfessional;
+				this.syncScan.Visible=isProfessional;
+				this.syncStatusMenu.Visible=isProfessional;
+				this.allowAuto.Visible=isProfessional;
+				this.detectCard.Visible=isProfessional;
+				this.SyncMenuSeperator.Visible=isProfessional;
+				this.synchronizeCard.Visible=isProfessional;
+				this.previewMenu.Visible=isProfessional;
+				this.slideshowMenu.Visible=isProfessional;
 			}
 		}
 
