@@ -750,7 +750,7 @@ namespace ftps
 				return this.inst.serialno;
 			}
 		}
-		public ftp_session_info(ftpuser user, Socket controlconnection, bool activexfer, string pathv, ftp_session obj)
+		public ftp_session_info(ftpuser user, Socket controlconnection, bool activexfer, string pathv, ftp_session session)
 		{
 			if (user != null)
 			{
@@ -761,7 +761,7 @@ namespace ftps
 				username = "Not logged in";
 			}
 			path = pathv;
-			inst = obj;
+			inst = session;
 			try
 			{
 				remotehost = controlconnection.RemoteEndPoint.ToString();
