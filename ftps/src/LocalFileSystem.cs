@@ -62,9 +62,9 @@ namespace ftps
 			buf_resource = new Mutex();
 			localpath_final = false;
 		}
-		public LocalFileSystem LoadFile(String p, bool d, bool o)
+		public LocalFileSystem LoadFile(String path, bool direction, bool overwrite)
 		{
-			return new LocalFileSystem(p, d, o);
+			return new LocalFileSystem(path, direction, overwrite);
 		}
 		public bool verifypath(String path)
 		{
