@@ -482,17 +482,17 @@ namespace ftps {
             else
             {
                 dataconnection.Blocking = false;
-                bool s = false;
-                while (!s)
+                bool successful = false;
+                while (!successful)
                 {
                     try
                     {
-                        s = true;
+                        successful = true;
                         commsocket = dataconnection.Accept();
                     }
                     catch (SocketException)
                     {
-                        s = false;
+                        successful = false;
                         if (!check_active())
                         {
                             owner.send_msg("426 File Transfer Manually Aborted");
