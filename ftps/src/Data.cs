@@ -69,17 +69,17 @@ namespace ftps
                     return;
                 }
                 String buf = "";
-                int num;
+                int ch;
                 try
                 {
                     do
                     {
                         buf = "";
-                        while ((num = sr.ReadByte()) != '\n' && num != -1)
+                        while ((ch = sr.ReadByte()) != '\n' && ch != -1)
                         {
-                            if (num != '\r')
+                            if (ch != '\r')
                             {
-                                buf += (char)num;
+                                buf += (char)ch;
                             }
                         }
                         buf.Trim();
@@ -143,7 +143,7 @@ namespace ftps
                         {
                             removeCanonFolders = true;
                         }
-                    } while (num != -1);
+                    } while (ch != -1);
                     if (!prefix_found)
                     {
                         prefix = psfix;
