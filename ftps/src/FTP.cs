@@ -330,12 +330,12 @@ namespace ftps
 		private ftp_server.ClientChange subscription;
 
 		//constructor
-		public ftp_server_info(ftp_session_info[] clientlistv, ftp_server ownr, IPAddress ipa, int sock)
+		public ftp_server_info(ftp_session_info[] clientlistv, ftp_server ownr, IPAddress ipa, int port)
 		{
 			clientlist = clientlistv;
 			owner = ownr;
 			ipaddress = ipa;
-			socketno = sock;
+			socketno = port;
 			subscription = null;
 		}
 
