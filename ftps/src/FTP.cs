@@ -249,7 +249,7 @@ namespace ftps
 
 		public ftp_server_info getinfo()
 		{
-			ftp_session_info[] status = new ftp_session_info[clientlist.Count];
+			ftp_session_info[] sessions = new ftp_session_info[clientlist.Count];
 			
 			userlist_lock.Reset(); // raise our lock
 			try
@@ -259,7 +259,7 @@ namespace ftps
 
 				while (i.MoveNext())
 				{
-					status[x] = ((ftp_session) i.Current).getinfo();
+					sessions[x] = ((ftp_session) i.Current).getinfo();
 					x++;
 				}
 			}
@@ -268,7 +268,7 @@ namespace ftps
 			// failed to enumerate - other thread modified list - no longer entirely critical - another object will have signalled the update
 			}		
 			userlist_lock.Set(); // release our lock
-			return new ftp_server_info(status,this,listenIP,portno);
+			return new ftp_server_info(sessions,this,listenIP,portno);
 		}
 		//Events
 
