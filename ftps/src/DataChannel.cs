@@ -333,7 +333,7 @@ namespace ftps {
                     }
                     catch (SocketException e)
                     {
-                        if (e.ErrorCode == 10054)
+                        if (e.ErrorCode == (int)SocketError.ConnectionReset)
                         {
                             datafile.store_failure();
                             break;

@@ -74,7 +74,7 @@ namespace ftps
 			}
 			catch (SocketException e)
 			{
-				if (e.ErrorCode == 10054 || e.ErrorCode == 10050)
+				if (e.ErrorCode == (int)SocketError.ConnectionReset || e.ErrorCode == (int)SocketError.NetworkDown)
 				{
 					// Nothing to worry about - bumbed out of communications.
 					if (data!=null) data.kill();
