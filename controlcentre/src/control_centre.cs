@@ -912,9 +912,9 @@ namespace controlcentre
 
 				this.addressList.Items.Clear();
 				this.interfaces = this_adapter.Addresses;
-				foreach (IP_Interface IIobj in interfaces)
+				foreach (IP_Interface ipInterface in interfaces)
 				{
-					this.addressList.Items.Add(IIobj.address.ToString());
+					this.addressList.Items.Add(ipInterface.address.ToString());
 				}
 				if (interfaces.Length > 0)
 				{
