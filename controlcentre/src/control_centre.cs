@@ -1397,9 +1397,9 @@ namespace controlcentre
 					{
 						sw.WriteLine("root=");
 					}
-					foreach (string l2 in lines)
+					foreach (string line in lines)
 					{
-						sw.WriteLine(l2);
+						sw.WriteLine(line);
 					}
 					sw.Close();
 					MessageBox.Show("The root folder has been successfully changed.  Please restart\nALMELIX for this setting to take effect!","Root Folder Changed");
