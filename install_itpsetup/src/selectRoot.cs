@@ -197,23 +197,23 @@ namespace install_itpsetup
 
 		private void browse_Click(object sender, System.EventArgs e)
 		{
-			System.Threading.Thread browseB = new System.Threading.Thread(
+			System.Threading.Thread browseThread = new System.Threading.Thread(
 				new ThreadStart(browse_Execute));
-			browseB.SetApartmentState(ApartmentState.STA);
-			browseB.Start();
+			browseThread.SetApartmentState(ApartmentState.STA);
+			browseThread.Start();
 		}
 
 		private void browse_Execute()
 		{
 			//Keep the current directory so the dialog cannot change it.
-			string SystemRoot = Environment.CurrentDirectory;
+			string currentDirectory = Environment.CurrentDirectory;
 
 			//Gather input; the text box is filled in on the form's own thread
 			if(folderBrowse.ShowDialog() == DialogResult.OK)
 			{
 				manual.BeginInvoke(new MethodInvoker(browse_Selected));
 			}
-			Environment.CurrentDirectory = SystemRoot;
+			Environment.CurrentDirectory = currentDirectory;
 		}
 
 		private void browse_Selected()
