@@ -912,9 +912,9 @@ namespace controlcentre
 
 				this.addressList.Items.Clear();
 				this.interfaces = this_adapter.Addresses;
-				foreach (IP_Interface IIobj in interfaces)
+				foreach (IP_Interface ipInterface in interfaces)
 				{
-					this.addressList.Items.Add(IIobj.address.ToString());
+					this.addressList.Items.Add(ipInterface.address.ToString());
 				}
 				if (interfaces.Length > 0)
 				{
@@ -1397,9 +1397,9 @@ namespace controlcentre
 					{
 						sw.WriteLine("root=");
 					}
-					foreach (string l2 in lines)
+					foreach (string line in lines)
 					{
-						sw.WriteLine(l2);
+						sw.WriteLine(line);
 					}
 					sw.Close();
 					MessageBox.Show("The root folder has been successfully changed.  Please restart\nALMELIX for this setting to take effect!","Root Folder Changed");
