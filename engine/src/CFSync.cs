@@ -320,7 +320,7 @@ namespace engine
 
 		public long Size()
 		{
-			long sz=(long)0;
+			long sz=0;
 
 			// do the waiting
 			string[] commonfiles;

@@ -295,7 +295,7 @@ namespace engine
 			elapsed = (float)(System.DateTime.Now.Subtract(startTime).TotalMilliseconds / 1000);
 			float rate;
 			if (elapsed != 0)
-				rate = (float)(float)transferred/1024/1024/elapsed;
+				rate = (float)transferred/1024/1024/elapsed;
 			else
 				rate = 0;
 			
@@ -304,9 +304,9 @@ namespace engine
 			float time;
 			
 			if (rate != 0)
-				time = (float)(float)(total-transferred)/1024/1024/rate;
+				time = (float)(total-transferred)/1024/1024/rate;
 			else
-				time = (float)(float)(total-transferred)/1024/1024;
+				time = (float)(total-transferred)/1024/1024;
 			
 			TimeSpan duration = System.TimeSpan.FromSeconds(time);
 			timeRemaining.Text = ((int)duration.TotalMinutes).ToString() + "m " + duration.Seconds.ToString() + "s";

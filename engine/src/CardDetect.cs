@@ -61,7 +61,7 @@ namespace engine
 			base.WndProc(ref aMessage) ;
 			if ( aMessage.Msg == WM_DEVICECHANGE && this.owner != null && this.owner.enabled )
 			{
-				DeviceEvent eventType = (DeviceEvent)((IntPtr)aMessage.WParam).ToInt32() ;
+				DeviceEvent eventType = (DeviceEvent)aMessage.WParam.ToInt32() ;
 				if ( eventType == DeviceEvent.Arrival 
 					|| eventType == DeviceEvent.RemoveComplete )
 				{
