@@ -72,7 +72,7 @@ namespace engine
 			this.Cursor = Cursors.WaitCursor;
 			string[] drives = CardDetect.drives();
 			string driveCaption;
-			CFSync cURL;
+			CFSync source;
 			ListViewItem item;
 			long Size;
 			long totalSize = 0;
@@ -92,11 +92,11 @@ namespace engine
 					}
 					if ((!found) && (CFSync.isQueuePresent(drive.ToUpper()[0])))							// If no syncObject is registered as using this drive and there is a queue file on this drive, then allow the user to use it.
 					{
-						cURL = new CFSync(drive);
-						Size = cURL.Size();
+						source = new CFSync(drive);
+						Size = source.Size();
 						driveCaption = drive[0] + " [" + (Size / 1024).ToString() + "KB Pending]";
 						item = new ListViewItem(driveCaption);
-						item.Tag = cURL;
+						item.Tag = source;
 						if (Size > 0)
 						{
 							item.Checked = true;
@@ -618,19 +618,19 @@ namespace engine
 		/// </summary>
 		private void correctData()
 		{
-			CFSync cURL;
+			CFSync source;
 			long Size;
 			long totalSize = 0;
 			sources.BeginUpdate();
 			for (int i = 0; i < sources.Items.Count; i++)
 			{
-				cURL = (CFSync) sources.Items[i].Tag;
-				cURL.NEFs = downloadNEFs;
-				cURL.sentNEFs = downloadSentNEFs;
-				cURL.otherNEFs = downloadOtherNEFs;
-				cURL.otherJPGs = downloadOtherJPGs;
-				cURL.otherWAVs = downloadOtherWAVs;
-				Size = cURL.Size();
+				source = (CFSync) sources.Items[i].Tag;
+				source.NEFs = downloadNEFs;
+				source.sentNEFs = downloadSentNEFs;
+				source.otherNEFs = downloadOtherNEFs;
+				source.otherJPGs = downloadOtherJPGs;
+				source.otherWAVs = downloadOtherWAVs;
+				Size = source.Size();
 				sources.Items[i].Text = sources.Items[i].Text[0] + " [" + (Size / 1024).ToString() + "KB Pending]";
 				if (sources.Items[i].Checked)
 				{
