@@ -76,7 +76,7 @@ namespace engine
 			ListViewItem item;
 			long Size;
 			long totalSize = 0;
-			char lastCard = ' ';
+			char firstCard = ' ';
 			bool found = false;
 			foreach (string drive in drives)
 			{
@@ -101,9 +101,9 @@ namespace engine
 						{
 							item.Checked = true;
 							totalSize += Size;
-							if ((lastCard == ' ') && (drive.Length > 1))
+							if ((firstCard == ' ') && (drive.Length > 1))
 							{
-								lastCard = drive[0];
+								firstCard = drive[0];
 							}
 						}
 						sources.Items.Add(item);
@@ -115,9 +115,9 @@ namespace engine
 			{
 				startButton.Enabled = false;
 			}
-			if (lastCard != ' ')
+			if (firstCard != ' ')
 			{
-				loadSettingsFromCard(lastCard);
+				loadSettingsFromCard(firstCard);
 			}
 			this.Cursor = Cursors.Default;
 		}
