@@ -701,8 +701,8 @@ namespace engine
 			bool aborted2 = false;
 			bool dfin=this.deleteFinished;
 
-			string[] views = GetUnmanaged(volume);
-			if(views.Length == 0)
+			string[] unmanaged = GetUnmanaged(volume);
+			if(unmanaged.Length == 0)
 				return null;
 
 			try
@@ -713,7 +713,7 @@ namespace engine
 					true, System.Text.Encoding.ASCII);
 		
 				string tmp="";
-				foreach(string x in views)
+				foreach(string x in unmanaged)
 				{
 					aborted2 = aborted;
 					if (aborted2)
@@ -799,7 +799,7 @@ namespace engine
 			if(!Directory.Exists(CardDetect.cardPath(volume, "DCIM\\")))
 				return new string[0];
 
-			Hashtable yetToCopy = new Hashtable(40);
+			Hashtable managedOrSent = new Hashtable(40);
 			ArrayList unmanagedFiles = new ArrayList();
 
 			if(queue != null)
@@ -808,9 +808,9 @@ namespace engine
 
 				foreach(imageQueueEntry v in managedImages)
 				{
-					string[] deviations = v.getFiles(volume);
-					foreach(string d in deviations)
-						yetToCopy.Add(d, true);
+					string[] entryFiles = v.getFiles(volume);
+					foreach(string d in entryFiles)
+						managedOrSent.Add(d, true);
 				}
 			}
 	
@@ -822,7 +822,7 @@ namespace engine
 					sr = new StreamReader(CardDetect.cardPath(volume, "almelix_queue.dat"), System.Text.Encoding.ASCII);
 					string x="";
 					while((x =sr.ReadLine())!=null)
-						yetToCopy.Add(x, true);
+						managedOrSent.Add(x, true);
 					sr.Close();
 				}
 				catch
@@ -838,7 +838,7 @@ namespace engine
 					string[] files = Directory.GetFiles(dir);
 					foreach(string file in files)
 					{
-						if(!yetToCopy.ContainsKey(file))
+						if(!managedOrSent.ContainsKey(file))
 						{				
 							if((file.ToUpper().EndsWith(".NEF") && unmanagedRAW) 
 								|| (file.ToUpper().EndsWith(".JPG") && unmanagedJPG)
