@@ -501,13 +501,13 @@ namespace engine
 
 			string err = "";
 			imageQueueEntry i;
-			bool aborted2 = false;
+			bool wasAborted = false;
 			bool error = false;
 
 			while((i = queue.getNextWaiting())!=null)
 			{
-				aborted2 = aborted;
-				if (aborted2)
+				wasAborted = aborted;
+				if (wasAborted)
 				{
 					break;
 				}
@@ -546,8 +546,8 @@ namespace engine
 
 			foreach(WT1_Queue_Entry w in images)
 			{
-				aborted2 = aborted;
-				if (aborted2)
+				wasAborted = aborted;
+				if (wasAborted)
 				{
 					break;
 				}
@@ -569,7 +569,7 @@ namespace engine
 				}
 			}
 			settingsLock.WaitOne();
-			if (deleteFin && !aborted2)
+			if (deleteFin && !wasAborted)
 			{
 				settingsLock.ReleaseMutex();
 				images = queue.getSent();
@@ -617,7 +617,7 @@ namespace engine
 				}
 			}
 
-			if(aborted2)
+			if(wasAborted)
 				err = err + "Manually aborted!";
 			
 			settingsLock.WaitOne();
@@ -698,7 +698,7 @@ namespace engine
 		{
 			string err = "";
 			bool error=false;
-			bool aborted2 = false;
+			bool wasAborted = false;
 			bool dfin=this.deleteFinished;
 
 			string[] unmanaged = GetUnmanaged(volume);
@@ -715,8 +715,8 @@ namespace engine
 				string tmp="";
 				foreach(string x in unmanaged)
 				{
-					aborted2 = aborted;
-					if (aborted2)
+					wasAborted = aborted;
+					if (wasAborted)
 					{
 						error=true;
 						break;
@@ -782,7 +782,7 @@ namespace engine
 				error = true;
 			}
 
-			if (aborted2) 
+			if (wasAborted) 
 			{
 				error = true;
 				err+="Manually aborted!";
