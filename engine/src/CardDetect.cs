@@ -68,8 +68,8 @@ namespace engine
 					_CardDetect.BroadcastHeader bh = (_CardDetect.BroadcastHeader) Marshal.PtrToStructure( aMessage.LParam, typeof(_CardDetect.BroadcastHeader)) ;
 					if ( bh.Type == _CardDetect.DeviceType.Volume )
 					{
-						_CardDetect.Volume huh = (_CardDetect.Volume) Marshal.PtrToStructure( aMessage.LParam, typeof(_CardDetect.Volume)) ;
-						this.owner.TriggerEvents_Async( eventType, this.volumeNames( huh.Mask ) ) ;
+						_CardDetect.Volume volume = (_CardDetect.Volume) Marshal.PtrToStructure( aMessage.LParam, typeof(_CardDetect.Volume)) ;
+						this.owner.TriggerEvents_Async( eventType, this.volumeNames( volume.Mask ) ) ;
 					}
 				}
 			}
