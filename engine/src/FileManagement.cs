@@ -25,12 +25,12 @@ namespace engine
 		// This will write file#.xx comparing to below until they are all the same
 		public static string overwriteProtection( string sourcefile, string destfile, long thresh )
 		{
-			string foldername = destfile.Substring( 0, destfile.LastIndexOf( "." ) ) ;
+			string withoutExtension = destfile.Substring( 0, destfile.LastIndexOf( "." ) ) ;
 			string filetype = destfile.Substring( destfile.LastIndexOf( "." ) ) ;
 
 			int highest = 1 ;
-			while( File.Exists( foldername + "." + highest + filetype ) ) { highest++ ; }
-			string newdestfile = foldername + "." + highest + filetype ;
+			while( File.Exists( withoutExtension + "." + highest + filetype ) ) { highest++ ; }
+			string newdestfile = withoutExtension + "." + highest + filetype ;
 			try
 			{
 				File.Copy( sourcefile, newdestfile, true ) ;
@@ -43,9 +43,9 @@ namespace engine
 			for( ; highest >= 0; highest-- )
 			{
 				if( highest > 0 )
-				{ fileToCompare = foldername + "." + highest + filetype ; }
+				{ fileToCompare = withoutExtension + "." + highest + filetype ; }
 				else
-				{ fileToCompare = foldername + filetype ; }
+				{ fileToCompare = withoutExtension + filetype ; }
 
 				if( (new FileInfo( newdestfile )).Length >= (new FileInfo( fileToCompare )).Length )
 				{
