@@ -320,7 +320,7 @@ namespace engine
 
 		public long Size()
 		{
-			long sz=(long)0;
+			long sz=0;
 
 			// do the waiting
 			string[] commonfiles;
@@ -501,13 +501,13 @@ namespace engine
 
 			string err = "";
 			imageQueueEntry i;
-			bool aborted2 = false;
+			bool wasAborted = false;
 			bool error = false;
 
 			while((i = queue.getNextWaiting())!=null)
 			{
-				aborted2 = aborted;
-				if (aborted2)
+				wasAborted = aborted;
+				if (wasAborted)
 				{
 					break;
 				}
@@ -546,8 +546,8 @@ namespace engine
 
 			foreach(WT1_Queue_Entry w in images)
 			{
-				aborted2 = aborted;
-				if (aborted2)
+				wasAborted = aborted;
+				if (wasAborted)
 				{
 					break;
 				}
@@ -569,7 +569,7 @@ namespace engine
 				}
 			}
 			settingsLock.WaitOne();
-			if (deleteFin && !aborted2)
+			if (deleteFin && !wasAborted)
 			{
 				settingsLock.ReleaseMutex();
 				images = queue.getSent();
@@ -617,7 +617,7 @@ namespace engine
 				}
 			}
 
-			if(aborted2)
+			if(wasAborted)
 				err = err + "Manually aborted!";
 			
 			settingsLock.WaitOne();
@@ -698,11 +698,11 @@ namespace engine
 		{
 			string err = "";
 			bool error=false;
-			bool aborted2 = false;
+			bool wasAborted = false;
 			bool dfin=this.deleteFinished;
 
-			string[] views = GetUnmanaged(volume);
-			if(views.Length == 0)
+			string[] unmanaged = GetUnmanaged(volume);
+			if(unmanaged.Length == 0)
 				return null;
 
 			try
@@ -713,10 +713,10 @@ namespace engine
 					true, System.Text.Encoding.ASCII);
 		
 				string tmp="";
-				foreach(string x in views)
+				foreach(string x in unmanaged)
 				{
-					aborted2 = aborted;
-					if (aborted2)
+					wasAborted = aborted;
+					if (wasAborted)
 					{
 						error=true;
 						break;
@@ -782,7 +782,7 @@ namespace engine
 				error = true;
 			}
 
-			if (aborted2) 
+			if (wasAborted) 
 			{
 				error = true;
 				err+="Manually aborted!";
@@ -799,7 +799,7 @@ namespace engine
 			if(!Directory.Exists(CardDetect.cardPath(volume, "DCIM\\")))
 				return new string[0];
 
-			Hashtable yetToCopy = new Hashtable(40);
+			Hashtable managedOrSent = new Hashtable(40);
 			ArrayList unmanagedFiles = new ArrayList();
 
 			if(queue != null)
@@ -808,9 +808,9 @@ namespace engine
 
 				foreach(imageQueueEntry v in managedImages)
 				{
-					string[] deviations = v.getFiles(volume);
-					foreach(string d in deviations)
-						yetToCopy.Add(d, true);
+					string[] entryFiles = v.getFiles(volume);
+					foreach(string d in entryFiles)
+						managedOrSent.Add(d, true);
 				}
 			}
 	
@@ -822,7 +822,7 @@ namespace engine
 					sr = new StreamReader(CardDetect.cardPath(volume, "almelix_queue.dat"), System.Text.Encoding.ASCII);
 					string x="";
 					while((x =sr.ReadLine())!=null)
-						yetToCopy.Add(x, true);
+						managedOrSent.Add(x, true);
 					sr.Close();
 				}
 				catch
@@ -838,7 +838,7 @@ namespace engine
 					string[] files = Directory.GetFiles(dir);
 					foreach(string file in files)
 					{
-						if(!yetToCopy.ContainsKey(file))
+						if(!managedOrSent.ContainsKey(file))
 						{				
 							if((file.ToUpper().EndsWith(".NEF") && unmanagedRAW) 
 								|| (file.ToUpper().EndsWith(".JPG") && unmanagedJPG)

@@ -61,15 +61,15 @@ namespace engine
 			base.WndProc(ref aMessage) ;
 			if ( aMessage.Msg == WM_DEVICECHANGE && this.owner != null && this.owner.enabled )
 			{
-				DeviceEvent eventType = (DeviceEvent)((IntPtr)aMessage.WParam).ToInt32() ;
+				DeviceEvent eventType = (DeviceEvent)aMessage.WParam.ToInt32() ;
 				if ( eventType == DeviceEvent.Arrival 
 					|| eventType == DeviceEvent.RemoveComplete )
 				{
 					_CardDetect.BroadcastHeader bh = (_CardDetect.BroadcastHeader) Marshal.PtrToStructure( aMessage.LParam, typeof(_CardDetect.BroadcastHeader)) ;
 					if ( bh.Type == _CardDetect.DeviceType.Volume )
 					{
-						_CardDetect.Volume huh = (_CardDetect.Volume) Marshal.PtrToStructure( aMessage.LParam, typeof(_CardDetect.Volume)) ;
-						this.owner.TriggerEvents_Async( eventType, this.volumeNames( huh.Mask ) ) ;
+						_CardDetect.Volume volume = (_CardDetect.Volume) Marshal.PtrToStructure( aMessage.LParam, typeof(_CardDetect.Volume)) ;
+						this.owner.TriggerEvents_Async( eventType, this.volumeNames( volume.Mask ) ) ;
 					}
 				}
 			}
