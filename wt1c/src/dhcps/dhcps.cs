@@ -420,8 +420,7 @@ namespace dhcps
 							+((long)addressBytes[1]<<8)
 							+((long)addressBytes[2]<<16)
 							+((long)addressBytes[3]<<24);
-			IPAddress dhcpAddress=new IPAddress(output);
-			return dhcpAddress;
+			return new IPAddress(output);
 		}
 		public	delegate bool externalCheck(IPAddress address, byte[] hwaddress);
 		private static event externalCheck proposedAssignment;
