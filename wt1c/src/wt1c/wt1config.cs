@@ -1064,11 +1064,11 @@ namespace wt1c
 
 			// Try to resolve the server name...
 			IPAddress camaddr = null;
-			IPAddress tmpaddr;
+			IPAddress serveraddr;
 			try {
-				tmpaddr = IPAddress.Parse(serveraddress.Text.Replace(" ", ""));
+				serveraddr = IPAddress.Parse(serveraddress.Text.Replace(" ", ""));
 			} catch {
-				tmpaddr = null;
+				serveraddr = null;
 			}
 
 			if (!dhcp.Checked) {
@@ -1091,10 +1091,10 @@ namespace wt1c
 				}
 
 				// Return a warning if the two systems are not on the same subnet
-				if ((tmpaddr != null) && 
+				if ((serveraddr != null) && 
 					(!usegateway.Checked) && 
-					(!wt1config_utility.sameNetwork(camaddr, tmpaddr, subaddr))) {
-					MessageBox.Show("The IP Address of the camera and server are in different\nnetworks, however the gateway is disabled.  These two devices\nwill not be able to communicate without a gateway.  This may\nsimply be a misconfiguration, please double check your camera\nand server address fields.\n\nIf you want to use the camera on the same network as the server\nset an address within the range " + wt1config_utility.validIPRange(tmpaddr, subaddr), "Network configuration problem!");
+					(!wt1config_utility.sameNetwork(camaddr, serveraddr, subaddr))) {
+					MessageBox.Show("The IP Address of the camera and server are in different\nnetworks, however the gateway is disabled.  These two devices\nwill not be able to communicate without a gateway.  This may\nsimply be a misconfiguration, please double check your camera\nand server address fields.\n\nIf you want to use the camera on the same network as the server\nset an address within the range " + wt1config_utility.validIPRange(serveraddr, subaddr), "Network configuration problem!");
 					return;
 				}
 				
@@ -1417,9 +1417,9 @@ namespace wt1c
 					MessageBox.Show("Please save the profile to the library before transmitting settings.", "Profile not saved...");
 					return;
 				}
-				wt1c.BellaVik.bellavik w = new wt1c.BellaVik.bellavik(new wt1file((string)profilelist.SelectedItem));
+				wt1c.BellaVik.bellavik unit = new wt1c.BellaVik.bellavik(new wt1file((string)profilelist.SelectedItem));
 
-				wt1c.BellaVik.bellavik_transmit.begin(w);
+				wt1c.BellaVik.bellavik_transmit.begin(unit);
 			}
 			catch
 			{
