@@ -157,15 +157,15 @@ namespace dhcps
 			get {return adapter.Name;}
 			set
 			{
-				network_adapter[] test=iphelper.getAdapters();
-				if (test.Length>0)
+				network_adapter[] adapters=iphelper.getAdapters();
+				if (adapters.Length>0)
 				{
-					adapter=test[0];
-					foreach(network_adapter teston in test)
+					adapter=adapters[0];
+					foreach(network_adapter candidate in adapters)
 					{
-						if (teston.Name==value) 
+						if (candidate.Name==value) 
 						{
-							adapter=teston;
+							adapter=candidate;
 							break;
 						}
 					}
@@ -177,15 +177,15 @@ namespace dhcps
 			get {return adapter.Mac;}
 			set
 			{
-				network_adapter[] test=iphelper.getAdapters();
-				if (test.Length>0)
+				network_adapter[] adapters=iphelper.getAdapters();
+				if (adapters.Length>0)
 				{
-					adapter=test[0];
-					foreach(network_adapter teston in test)
+					adapter=adapters[0];
+					foreach(network_adapter candidate in adapters)
 					{
-						if (teston.Mac==value) 
+						if (candidate.Mac==value) 
 						{
-							adapter=teston;
+							adapter=candidate;
 							break;
 						}
 					}
