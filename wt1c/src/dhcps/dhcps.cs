@@ -57,11 +57,11 @@ namespace dhcps
 			if (staticIPTable!=null)
 			{
 				Lease currentLease;
-				foreach(byte[]check in staticIPTable.Keys)
+				foreach(byte[]macaddr in staticIPTable.Keys)
 				{
-					currentLease=new Lease((IPAddress)staticIPTable[check],subnetMask,check);
+					currentLease=new Lease((IPAddress)staticIPTable[macaddr],subnetMask,macaddr);
 					leases.Add(currentLease);
-					devices.Add((ulong)new macaddress(check),currentLease);
+					devices.Add((ulong)new macaddress(macaddr),currentLease);
 					addresses.Add(currentLease.address,currentLease);
 				}
 				staticOnly=StaticOnly;
