@@ -79,7 +79,7 @@ namespace wt1c
         private static extern void LoadAdapterFromBytes(ref IP_ADAPTER_INFO adapter, byte[] src, int size); 
  
         [DllImport("kernel32", EntryPoint="RtlMoveMemory")] 
-        internal static extern void LoadAddressFromPointer(ref IP_ADDR_STRING adapter, IntPtr src, int size); 
+        internal static extern void LoadAddressFromPointer(ref IP_ADDR_STRING address, IntPtr src, int size); 
 
         [DllImport("iphlpapi")] 
         private static extern int GetAdaptersInfo(byte[] adapter, ref int size);
@@ -122,7 +122,7 @@ namespace wt1c
         internal static extern void LoadFixedInfoFromBytes(ref FIXED_INFO info, byte[] src, int size); 
 
         [DllImport("iphlpapi")] 
-        internal static extern int GetNetworkParams(byte[] AdapterInfoBuffer, ref int size);
+        internal static extern int GetNetworkParams(byte[] FixedInfoBuffer, ref int size);
 
 		public static System.Net.IPAddress getAddressFromBytes(byte[] addressBytes) {
 			if (addressBytes.Length == 4) {
