@@ -290,13 +290,13 @@ namespace wt1c
 		}
 		
 		public MACAddress(System.Net.IPAddress ipa) {
-			MACAddress test = iphelper.getMac(ipa);
-			if (test == null) {
+			MACAddress resolved = iphelper.getMac(ipa);
+			if (resolved == null) {
 				stringval = "Could not resolve.";
 				byteval = new byte[6];
 			} else {
-				stringval = (string)test;
-				byteval = (byte[])test;
+				stringval = (string)resolved;
+				byteval = (byte[])resolved;
 			}
 		}
 
