@@ -471,7 +471,7 @@ namespace engine.Product_Support {
 		private void sendButton_Click(object sender, System.EventArgs e) {
 			this.Cursor = Cursors.WaitCursor;
 			string comment, serial_string;
-			byte[] response;
+			byte[] postData;
 			bool success;
 
             comment = "<Request>\r\n<EMail>" + emailAddress.Text + "</EMail>\r\n<Transmitter>" + (string)cameraType.SelectedItem +
@@ -484,7 +484,7 @@ namespace engine.Product_Support {
 
 			// Field names and values are passed as parallel arrays to encodeParameters, and its
 			// result is sent as UTF-8 bytes.
-			response = System.Text.Encoding.UTF8.GetBytes(
+			postData = System.Text.Encoding.UTF8.GetBytes(
                 wt1c.BellaVik.webhelper.encodeParameters(
                     new string [] {"serialNumber", "message"}, 
                     new string [] {serial_string, comment }) );
@@ -503,10 +503,10 @@ namespace engine.Product_Support {
 				request.ContentType = "application/x-www-form-urlencoded";
 				// The extra byte accounts for the newline written after the body; the declared
 				// length and the bytes written must agree.
-				request.ContentLength = response.Length + 1;
+				request.ContentLength = postData.Length + 1;
 
 				submit = request.GetRequestStream();
-                submit.Write(response, 0, response.Length);
+                submit.Write(postData, 0, postData.Length);
                 submit.WriteByte((byte) '\n');
 				submit.Close();
 
