@@ -13,7 +13,7 @@ namespace engine {
 			uint result = 0;
 			
 			for (int i = 0; i < val.Length; i++) {
-				result = (uint)(val[i] + result * 256);
+				result = val[i] + result * 256;
 			}
 			
 			return result;
